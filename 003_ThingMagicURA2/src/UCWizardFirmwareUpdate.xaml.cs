@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+namespace ThingMagic.URA2
+{
+    /// <summary>
+    /// Interaction logic for ucWizardFirmwareupadate.xaml
+    /// </summary>
+    public partial class ucWizardFirmwareUpadate : UserControl
+    {
+        public ucWizardFirmwareUpadate()
+        {
+            // No DataContext is set here, so it inherits its host's.
+            InitializeComponent();
+        }
+    }
+}
