@@ -10,7 +10,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
     /// </summary>
     public class PARAM_ThingMagicRFPhase : PARAM_Custom,
                             ITagReportData_Custom_Param,
-                            Org.LLRP.LTK.LLRPV1.DataType.ICustom_Parameter,
+                            Org.LLRP.LTK.LLRPV1.ICustom_Parameter,
                             Org.LLRP.LTK.LLRPV1.DataType.IParameter
     {
         #region Members        

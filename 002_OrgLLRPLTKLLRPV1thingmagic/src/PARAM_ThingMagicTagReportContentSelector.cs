@@ -10,7 +10,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
     /// </summary>
     public class PARAM_ThingMagicTagReportContentSelector : PARAM_Custom,
                             IROReportSpec_Custom_Param,
-                            Org.LLRP.LTK.LLRPV1.DataType.ICustom_Parameter,
+                            Org.LLRP.LTK.LLRPV1.ICustom_Parameter,
                             Org.LLRP.LTK.LLRPV1.DataType.IParameter
     {
         #region Members        
