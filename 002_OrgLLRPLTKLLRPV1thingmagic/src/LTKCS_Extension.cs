@@ -28,7 +28,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             // The vendor id and subtype must match the values checked in FromBitArray, or decoding
             // will never recognise an instance this class encoded.
-            VendorIdentifier = 0x67b2;
+            VendorIdentifier = 0x67ba;
             ParameterSubtype = 0x6f;
         }
 
@@ -398,7 +398,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         public PARAM_ThingMagicIDSSL900AAccessFIFOReadOpSpecResult()
         {
             // Subtype 0x70 separates this result from the request's 0x6f under the same vendor id.
-            VendorIdentifier = 0x67b2;
+            VendorIdentifier = 0x67ba;
             ParameterSubtype = 0x70;
         }
 

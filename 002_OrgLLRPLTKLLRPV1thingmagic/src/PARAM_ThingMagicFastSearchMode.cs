@@ -46,7 +46,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
         /// </summary>
         public PARAM_ThingMagicFastSearchMode()
         {
-            this.VendorIdentifier = 0x0000679A;
+            this.VendorIdentifier = 0x000067BA;
             this.ParameterSubtype = 144;
         }
 

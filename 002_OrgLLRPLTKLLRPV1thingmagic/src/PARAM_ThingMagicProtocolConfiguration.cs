@@ -40,7 +40,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
         public PARAM_ThingMagicProtocolConfiguration() 
 		{
-			VendorIdentifier = 0x0000679a ;
+			VendorIdentifier = 0x000067ba ;
 			// Subtype 6 separates this parameter from the region parameter, which shares the same
 			// vendor ID.
 			ParameterSubtype = 6 ;

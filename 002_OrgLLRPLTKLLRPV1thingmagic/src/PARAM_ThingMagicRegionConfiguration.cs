@@ -43,7 +43,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		{
 			// Vendor ID and subtype 5 are what FromBitArray compares against, so a decoded
 			// parameter whose pair differs is rejected rather than misread.
-			VendorIdentifier = 0x0000679a ;
+			VendorIdentifier = 0x000067ba ;
 			ParameterSubtype = 5 ;
 		}
 

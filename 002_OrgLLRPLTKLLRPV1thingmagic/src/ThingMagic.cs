@@ -273,12 +273,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 			MSG_THINGMAGIC_CONTROL_RESPONSE_POWER_CYCLE_READER newMessage = new MSG_THINGMAGIC_CONTROL_RESPONSE_POWER_CYCLE_READER();
 			
-			// A missing or unparsable MessageID, or one beyond the ushort range, leaves the
+			// A missing or unparsable MessageID, or one beyond the uint range, leaves the
 			// message ID at its default instead of failing the whole parse.
 			try
 			{
 				// Get MSG ID
-				newMessage.MSG_ID = Convert.ToUInt16(XmlUtil.GetNodeAttrValue(xmlnode, "MessageID"));
+				newMessage.MSG_ID = Convert.ToUInt32(XmlUtil.GetNodeAttrValue(xmlnode, "MessageID"));
 			}
 			catch
 			{
@@ -567,7 +567,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			try
 			{
 				// Get MSG ID
-				newMessage.MSG_ID = Convert.ToUInt16(XmlUtil.GetNodeAttrValue(xmlnode, "MessageID"));
+				newMessage.MSG_ID = Convert.ToUInt32(XmlUtil.GetNodeAttrValue(xmlnode, "MessageID"));
 			}
 			catch
 			{
@@ -859,7 +859,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			try
 			{
 				// Get MSG ID
-				newMessage.MSG_ID = Convert.ToUInt16(XmlUtil.GetNodeAttrValue(xmlnode, "MessageID"));
+				newMessage.MSG_ID = Convert.ToUInt32(XmlUtil.GetNodeAttrValue(xmlnode, "MessageID"));
 			}
 			catch
 			{
