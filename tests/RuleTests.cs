@@ -64,7 +64,8 @@ public class RuleTests
         foreach (Type type in Parameters.Except(containers))
         {
             BitArray bits = RoundTrip.Bits((IParameter)RoundTrip.Filled(type));
-            Util.ConvertIntToBitArray(8, 16).Cast<bool>().Select((b, i) => bits[16 + i] = b).ToList();
+            // A length of 8 bytes ends the parameter before its vendor and subtype are read.
+            for (int i = 0; i < 16; i++) bits[16 + i] = i == 12;
             int cursor = 0;
             Exception e = Record.Exception(() => RoundTrip.Decode(type, bits, ref cursor, bits.Length));
             Assert.True(e != null, type.Name + " did not throw");
