@@ -163,10 +163,10 @@ static class RoundTrip
     /// <summary>Writes the XML form and parses it back.</summary>
     public static object ThroughXml(object param)
     {
-        XmlDocument doc = new XmlDocument();
-        doc.LoadXml(param.ToString());
         if (param is Message)
             return Invoke(param.GetType(), "FromString", param.ToString());
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml(param.ToString());
         return Invoke(param.GetType(), "FromXmlNode", doc.DocumentElement);
     }
 

@@ -46,7 +46,7 @@ public class RuleTests
     public void DecoderGivenAnotherParametersBitsReturnsNullAndLeavesTheCursor()
     {
         BitArray bits = RoundTrip.Bits(RoundTrip.Unknown());
-        foreach (Type type in Parameters.Where(t => t != typeof(PARAM_Custom)))
+        foreach (Type type in Parameters)
         {
             int cursor = 0;
             Assert.Null(RoundTrip.Decode(type, bits, ref cursor, bits.Length));
