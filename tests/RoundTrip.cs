@@ -61,7 +61,7 @@ static class RoundTrip
         if (t == typeof(ushort)) return (ushort)(0x8100 + k);
         if (t == typeof(uint)) return 0x81020300u + (uint)k;
         if (t == typeof(int)) return -1000 - k;
-        if (t == typeof(string)) return "text " + k;
+        if (t == typeof(string)) return "tëxt " + k;
         if (t == typeof(ByteArray)) { ByteArray b = new ByteArray(); b.AddRange(new byte[] { 0x81, (byte)k, 0x7F }); return b; }
         if (t == typeof(PARAM_LLRPStatus)) return new PARAM_LLRPStatus { StatusCode = 101, ErrorDescription = "no antenna" };
         if (t.IsArray)

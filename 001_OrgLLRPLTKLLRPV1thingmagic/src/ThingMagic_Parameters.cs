@@ -753,9 +753,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 try
                 {
                     int  utf8ArrayLenCursor = cursor;
-                    // The count written here is ProductGroup.Length. FromBitArray reads this same
+                    // The count written here is ProductGroup's UTF-8 byte count. FromBitArray reads this same
                     // 16-bit count back through DetermineFieldLength before reading the string.
-                    temp = Util.ConvertIntToBitArray((uint)ProductGroup.Length, 16);
+                    temp = Util.ConvertIntToBitArray((uint)System.Text.Encoding.UTF8.GetByteCount(ProductGroup), 16);
                     temp.CopyTo(bit_array, cursor);
                     cursor += 16;
                     temp = Util.ConvertObjToBitArray(ProductGroup, ProductGroup_len);

@@ -112,9 +112,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             cursor = cursor + 32;
 
             if (ReaderCurrentTime != null) {try{
-                // Writes the character count as a 16-bit prefix, so text longer than 65535
-                // characters cannot be represented by this field.
-                Util.ConvertIntToBitArray((uint)(ReaderCurrentTime).Length, 16).CopyTo(bit_array, cursor);
+                // Writes the UTF-8 byte count as a 16-bit prefix, so text longer than 65535
+                // bytes cannot be represented by this field.
+                Util.ConvertIntToBitArray((uint)System.Text.Encoding.UTF8.GetByteCount(ReaderCurrentTime), 16).CopyTo(bit_array, cursor);
                 cursor = cursor + 16;
                 // The conversion runs twice, once to copy and once to measure; any exception skips
                 // both steps and leaves the cursor unmoved, so the field is silently omitted.
@@ -201,7 +201,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 // should not be less (exception thrown) so it must be more
                 throw new Exception("Input data is not a complete LLRP message");
             }
-            // Reads a length prefix, then that many characters, mirroring the encoder's 16-bit
+            // Reads a length prefix, then that many UTF-8 bytes as text, mirroring the encoder's 16-bit
             // count plus text.
             myValueLength = Util.DetermineFieldLength(ref bit_array, ref cursor); Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out myval, typeof(String), myValueLength);
             p.ReaderCurrentTime = (String)myval;
