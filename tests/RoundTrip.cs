@@ -167,6 +167,9 @@ static class RoundTrip
             return Invoke(param.GetType(), "FromString", param.ToString());
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(param.ToString());
+        // A generic custom child written without a prefix must land in the core LLRP namespace.
+        if (param.GetType().GetField("Custom") != null)
+            Assert.Equal("http://www.llrp.org/ltk/schema/core/encoding/xml/1.0", doc.DocumentElement.GetNamespaceOfPrefix(""));
         return Invoke(param.GetType(), "FromXmlNode", doc.DocumentElement);
     }
 

@@ -246,7 +246,7 @@ public class PARAM_ThingMagicNXPUntraceableAuthentication : PARAM_Custom,
 		string strOut;
 		strOut =  "<thingmagic:ThingMagicNXPUntraceableAuthentication";
 		strOut += "\r\n";
-		strOut += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+		strOut += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 		strOut += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 		strOut += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 		strOut += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd")+"\r\n>";
@@ -616,7 +616,7 @@ public class PARAM_ThingMagicNXPTAM1AuthenticationData : PARAM_Custom,
 		string strOut;
 		strOut =  "<thingmagic:ThingMagicNXPTAM1AuthenticationData";
 		strOut += "\r\n";
-		strOut += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+		strOut += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 		strOut += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 		strOut += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 		strOut += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd")+"\r\n>";

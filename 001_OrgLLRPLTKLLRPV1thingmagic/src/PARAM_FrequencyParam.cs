@@ -250,7 +250,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		string str = "<thingmagic:FrequencyParam";
 		
 		str += "\r\n";
-		str += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+		str += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 		
 		str +=  string.Format("    xmlns:{0}=\"{1}\"\n",  "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 		

@@ -453,7 +453,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             strOut += Environment.NewLine;
             // The namespace lines end in a bare \n while the other lines use Environment.NewLine,
             // so line endings are mixed on Windows.
-            strOut += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            strOut += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             strOut += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             strOut += string.Format("    xmlns:{0}=\"{1}\"\n", "xsi", "http://www.w3.org/2001/XMLSchema-instance");
             strOut += string.Format("    xsi:{0}=\"{1} {2}\"", "schemaLocation", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + Environment.NewLine + ">";

@@ -262,8 +262,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         }
 
         /// <summary>
-        /// Produces XML text for logging. It declares the extension namespace both as the default
-        /// and as the thingmagic prefix, and indents any nested parameters under the root element.
+        /// Produces XML text for logging. It declares the core LLRP namespace as the default and
+        /// the extension namespace as the thingmagic prefix, and indents any nested parameters under the root element.
         /// </summary>
         public override string ToString()
         {
@@ -271,7 +271,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // custom parameter
             string s = "<thingmagic:ReaderProductID";
             s += "\r\n";
-            s += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            s += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             s += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             s += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             s += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";
@@ -577,7 +577,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // custom parameter
             string s = "<thingmagic:ReaderProductGroupID";
             s += "\r\n";
-            s += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            s += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             s += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             s += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             s += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";
@@ -890,7 +890,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // custom parameter
             string s = "<thingmagic:ReaderProductGroup";
             s += "\r\n";
-            s += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            s += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             s += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             s += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             s += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";

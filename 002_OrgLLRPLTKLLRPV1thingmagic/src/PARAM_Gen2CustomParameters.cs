@@ -142,7 +142,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         public override string ToString()
         {
             string s = "<thingmagic:Gen2CustomParameters" + "\r\n";
-            s += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            s += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             s += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             s += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             s += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";

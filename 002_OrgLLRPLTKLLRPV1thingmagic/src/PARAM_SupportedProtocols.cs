@@ -290,7 +290,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 			string text = "<thingmagic:SupportedProtocols";
 			text += "\r\n";
-			text += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			text += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			text += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");		
 			text += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 			text += String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";

@@ -310,9 +310,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 			strOutput +="\r\n";
 
-			// The extension namespace is declared both as the default and under the thingmagic
-			// prefix; element names here use the prefix.
-			strOutput += string.Format("    xmlns=\"{0}\"\n","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			// The core LLRP namespace is the default, for unprefixed custom children, and the
+			// extension namespace is under the thingmagic prefix; element names here use the prefix.
+			strOutput += string.Format("    xmlns=\"{0}\"\n","http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			strOutput += string.Format("    xmlns:{0}=\"{1}\"\n","thingmagic","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			strOutput += string.Format("    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n");
 			strOutput += string.Format("    xsi:schemaLocation=\"{0} {1}\"","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd")

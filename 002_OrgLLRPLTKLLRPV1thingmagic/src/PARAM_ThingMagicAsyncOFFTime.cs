@@ -237,15 +237,15 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			return _thingmagicasyncofftime;
 		}
 		/// <summary>
-		/// The XML declares the vendor namespace both as the default and under the thingmagic
-		/// prefix, and each nested parameter is indented under the element.
+		/// The XML declares the core LLRP namespace as the default and the vendor namespace under
+		/// the thingmagic prefix, and each nested parameter is indented under the element.
 		/// </summary>
 		public override String ToString() 
 		{
 			String str;
 			str  = "<thingmagic:ThingMagicAsyncOFFTime";
 			str += "\r\n";
-            str += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            str += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			str += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			str += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 			str += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd");

@@ -239,9 +239,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             string strRet = "<thingmagic:ThingMagicCurrentTime";
             strRet += "\r\n";
-            // The default and thingmagic prefixes share one namespace, so child elements resolve
-            // the same with or without the prefix.
-            strRet += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            // The default namespace is the core LLRP one, for unprefixed custom children, and the
+            // thingmagic prefix is the extension one.
+            strRet += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             strRet += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             strRet += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             strRet += String.Format("    xsi:schemaLocation=\"{0} {1}\"" , "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd")+"\r\n";

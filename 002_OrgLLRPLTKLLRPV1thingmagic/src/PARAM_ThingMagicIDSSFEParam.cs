@@ -515,9 +515,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
    {
       string strResult = "<thingmagic:ThingMagicIDSSFEParam";
       strResult += "\r\n";
-      // The default namespace and the thingmagic prefix both point to the vendor extension
-      // namespace, so the child elements resolve either way.
-      strResult += string.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+      // The default namespace is the core LLRP one, for unprefixed custom children, and the
+      // thingmagic prefix points to the vendor extension namespace.
+      strResult += string.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
       strResult += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
       strResult += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
       strResult += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/" + "thingmagic.xsd");

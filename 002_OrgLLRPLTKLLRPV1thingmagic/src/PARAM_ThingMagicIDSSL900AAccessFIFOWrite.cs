@@ -238,9 +238,9 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWrite FromBitArray (ref Bit
 		public override String ToString(){
 		string str = "<thingmagic:ThingMagicIDSSL900AAccessFIFOWrite";
 			str+="\r\n";
-			// The default and the thingmagic prefix both map to the vendor extension namespace so
-			// the element can be read back on its own.
-			str+= String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			// The default maps to the core LLRP namespace and the thingmagic prefix to the vendor
+			// extension namespace so the element can be read back on its own.
+			str+= String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			str+= String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			str+= "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 			str+= String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n";

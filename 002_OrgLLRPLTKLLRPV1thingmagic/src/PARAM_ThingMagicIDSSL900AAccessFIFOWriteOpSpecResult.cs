@@ -240,7 +240,7 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 		string str = "<thingmagic:ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult";
 			str+="\r\n";
 			// Prefixes are declared on the element so the text can be parsed as standalone XML.
-			str+= String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			str+= String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			str+= String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			str+= "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 			str+= String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n";

@@ -270,7 +270,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
   {
    string str = "<thingmagic:ThingMagicIDSSL900ALogStateOpSpecResult";
    str += "\r\n";
-   str += string.Format("    xmlns=\"{0}\"\n",    "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+   str += string.Format("    xmlns=\"{0}\"\n",    "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
    str += string.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
    str += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
    str += string.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";

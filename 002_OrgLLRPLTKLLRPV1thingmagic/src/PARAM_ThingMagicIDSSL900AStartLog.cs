@@ -237,7 +237,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             string ret = "<thingmagic:ThingMagicIDSSL900AStartLog";
             ret += "\r\n";
-            ret += "    xmlns=\"" + "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/" + "\"\n";
+            ret += "    xmlns=\"" + "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0" + "\"\n";
    	        ret += "    xmlns:" + "thingmagic" + "=\"" + "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/" + "\"\n";
             ret += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
    	        ret += "    xsi:schemaLocation=\"" + "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/" + " " + @"http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd" +"\"" + "\r\n";  

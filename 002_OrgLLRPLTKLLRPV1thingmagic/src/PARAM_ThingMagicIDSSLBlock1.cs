@@ -399,7 +399,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // Write namespace definitions
             retStr += "\r\n";
-            retStr += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            retStr += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             retStr += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             retStr += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             retStr += String.Format(@"    xsi:schemaLocation=""{0} {1}""", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n" + ">";

@@ -245,9 +245,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             int count;
             string result = "<thingmagic:ThingMagicNXPG2ICalibrate";
             result += "\r\n";
-            // The bare default namespace and the thingmagic prefix point at the same extension
-            // URI, so the child elements resolve either way.
-            result += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            // The bare default namespace is the core LLRP one, for unprefixed custom children, and
+            // the thingmagic prefix points at the extension URI.
+            result += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             result += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             result += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             result += String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";

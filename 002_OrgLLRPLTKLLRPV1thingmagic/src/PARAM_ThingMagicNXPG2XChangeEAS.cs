@@ -273,7 +273,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             string lv_str;
             lv_str = "<thingmagic:ThingMagicNXPG2XChangeEAS";
             lv_str = lv_str + "\r\n";
-            lv_str += String.Format(@"    xmlns=""{0}""" + "\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            lv_str += String.Format(@"    xmlns=""{0}""" + "\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             lv_str += String.Format(@"    xmlns:{0}=""{1}""" + "\n", @"thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             lv_str += @"    xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance""" + "\n";
             lv_str += String.Format(@"    xsi:schemaLocation=""{0} {1}""", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n";

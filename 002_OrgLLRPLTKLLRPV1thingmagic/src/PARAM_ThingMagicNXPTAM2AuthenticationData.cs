@@ -341,7 +341,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             retValue += "\r\n";
 
             //Name Space Defination
-            retValue += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            retValue += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             retValue += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             retValue += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             retValue += String.Format("    xsi:schemaLocation=\"{0} {1}\"",
@@ -729,7 +729,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             retValue += "\r\n";
 
             //Name Space Defination
-            retValue += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+            retValue += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
             retValue += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
             retValue += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
             retValue += String.Format("    xsi:schemaLocation=\"{0} {1}\"",

@@ -227,7 +227,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		{
 			Int32 len;
 
-			// <thingmagic:ThingMagicProtocolConfiguration xmlns='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/' xmlns:thingmagic='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:schemaLocation='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/ http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd'>
+			// <thingmagic:ThingMagicProtocolConfiguration xmlns='http://www.llrp.org/ltk/schema/core/encoding/xml/1.0' xmlns:thingmagic='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:schemaLocation='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/ http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd'>
 			//   <thingmagic:Gen2CustomParameters Parameters="0 or 1">Gen2CustomParameters</thingmagic:Gen2CustomParameters>
 			//   <thingmagic:ISO18K6BCustomParameters Parameters="0 or 1">ISO18K6BCustomParameters</thingmagic:ISO18K6BCustomParameters>
 			//   <llrp:Custom Parameters="zero or more">tlvEncodedData</llrp:Custom>
@@ -236,7 +236,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			String strThingMagicProtocolConfiguration = "<thingmagic:ThingMagicProtocolConfiguration";
 			strThingMagicProtocolConfiguration += "\r\n";
 
-			strThingMagicProtocolConfiguration += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			strThingMagicProtocolConfiguration += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			strThingMagicProtocolConfiguration += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			strThingMagicProtocolConfiguration += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 			strThingMagicProtocolConfiguration += String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";

@@ -242,7 +242,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		{
 			Int32 len;
 
-			// <thingmagic:ThingMagicRegionConfiguration xmlns='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/' xmlns:thingmagic='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:schemaLocation='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/ http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd'>
+			// <thingmagic:ThingMagicRegionConfiguration xmlns='http://www.llrp.org/ltk/schema/core/encoding/xml/1.0' xmlns:thingmagic='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/' xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xsi:schemaLocation='http://www.thingmagic.com/ltk/schema/extension/xml/1.0/ http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd'>
 			//   <thingmagic:RegionID>ENUM_ThingMagicRegionID</thingmagic:RegionID>
 			//   <llrp:Custom Parameters="zero or more">tlvEncodedData</llrp:Custom>
 			// </thingmagic:ThingMagicRegionConfiguration>
@@ -250,7 +250,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			String strThingMagicRegionConfiguration = "<thingmagic:ThingMagicRegionConfiguration";
 			strThingMagicRegionConfiguration += "\r\n";
 
-			strThingMagicRegionConfiguration += String.Format("    xmlns=\"{0}\"\n", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			strThingMagicRegionConfiguration += String.Format("    xmlns=\"{0}\"\n", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			strThingMagicRegionConfiguration += String.Format("    xmlns:{0}=\"{1}\"\n", "thingmagic", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			strThingMagicRegionConfiguration += "    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n";
 			strThingMagicRegionConfiguration += String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";

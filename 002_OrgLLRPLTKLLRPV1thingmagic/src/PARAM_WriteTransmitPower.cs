@@ -306,9 +306,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 			strOutput +="\r\n";
 
-			// The default and thingmagic-prefixed namespaces are the same URI, and the xsi
-			// schemaLocation pairs that URI with the schema file.
-			strOutput += string.Format("    xmlns=\"{0}\"\n","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			// The default namespace is the core LLRP one and the thingmagic prefix the extension
+			// one, and the xsi schemaLocation pairs the extension URI with the schema file.
+			strOutput += string.Format("    xmlns=\"{0}\"\n","http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			strOutput += string.Format("    xmlns:{0}=\"{1}\"\n","thingmagic","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			strOutput += string.Format("    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n");
 			strOutput += string.Format("    xsi:schemaLocation=\"{0} {1}\"","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd")

@@ -314,9 +314,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 			strOutput +="\r\n";
 
-			// The default namespace and the thingmagic prefix name the same URI, so the bare child
-			// element and the prefixed one resolve alike.
-			strOutput += string.Format("    xmlns=\"{0}\"\n","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
+			// The default namespace is the core LLRP one, for bare custom children, and the
+			// thingmagic prefix names the extension one.
+			strOutput += string.Format("    xmlns=\"{0}\"\n","http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");
 			strOutput += string.Format("    xmlns:{0}=\"{1}\"\n","thingmagic","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/");
 			strOutput += string.Format("    xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"\n");
 			strOutput += string.Format("    xsi:schemaLocation=\"{0} {1}\"","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/","http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd")
