@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace ThingMagic.URA2
 {
     /// <summary>
-    /// Interaction logic for ucWizardFirmwareupadate.xaml
+    /// Interaction logic for UCWizardFirmwareUpdate.xaml
     /// </summary>
     public partial class ucWizardFirmwareUpadate : UserControl
     {
