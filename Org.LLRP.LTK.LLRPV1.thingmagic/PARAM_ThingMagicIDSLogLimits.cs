@@ -251,8 +251,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // reserved 
             cursor += 6;
             // typeID:10
-            UInt32 typeNum32 = (UInt32)Util.CalculateVal(ref bit_array,ref cursor, 10);
-            typeNum = (int)typeNum32;
+            typeNum = (int)Util.CalculateVal(ref bit_array,ref cursor, 10);
             if(typeNum != val.TypeID)
             {
                 // Restores the cursor so that other decoders can try the same bits.
@@ -341,15 +340,15 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 bool decodedCustomParameter = false;
                 
                 // try to decode a custom parameter
-                ICustom_Parameter custompCustom = 
+                ICustom_Parameter customParam = 
                     (ICustom_Parameter)
                         CustomParamDecodeFactory.DecodeCustomParameter(
                             ref bit_array, ref cursor, length);
-                if(custompCustom != null)
+                if(customParam != null)
                 {
                     if(cursor <= cursor_end)
                     {
-                        if(val.AddCustomParameter(custompCustom))
+                        if(val.AddCustomParameter(customParam))
                         {
                             decodedCustomParameter = true;
                         }
@@ -459,12 +458,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     // Guards against adding the same XML node twice.
                     if (customXmlNodeList.Contains(fcList[i]) == false)
                     {
-                        ICustom_Parameter fic = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((System.Xml.XmlNode) fcList[i]);
-                        if (fic != null)
+                        ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((System.Xml.XmlNode) fcList[i]);
+                        if (customParam != null)
                         {
                             // Nodes that decode but are not permitted here are dropped without any
                             // error.
-                            if (val.AddCustomParameter(fic))
+                            if (val.AddCustomParameter(customParam))
                             {
                                 customXmlNodeList.Add(fcList[i]);
                             }

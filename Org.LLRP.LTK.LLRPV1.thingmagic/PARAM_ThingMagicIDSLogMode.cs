@@ -31,8 +31,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         }
 
         /// <summary>
-        /// Width of the reserved gap after the four enable bits; the encoder and decoder each skip
-        /// 4 bits as a literal rather than reading this constant.
+        /// Width of the reserved gap after the four enable bits, which the encoder and decoder
+        /// skip.
         /// </summary>
         private const UInt16 param_reserved_len6 = 4;
 
@@ -213,7 +213,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }
             catch { }
             // Skips the 4 reserved bits, bringing the four flags up to a full byte boundary.
-            cursor += 4;
+            cursor += param_reserved_len6;
 
             //StorageRule: 8 bits
             try
@@ -302,8 +302,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // reserved 
             cursor += 6;
             // typeID:10
-            UInt32 typeNum32 = (UInt32)Util.CalculateVal(ref bit_array,ref cursor, 10);
-            typeNum = (int)typeNum32;
+            typeNum = (int)Util.CalculateVal(ref bit_array,ref cursor, 10);
             if(typeNum != val.TypeID)
             {
                 // Restores the cursor so that the caller can try another parameter type at the
@@ -383,7 +382,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out iValue, typeof(bool), numElements_string);
             val.BattEnable = (bool)iValue;
             // Skips the 4 reserved bits to keep the cursor matched to the encoder's layout.
-            cursor += 4;
+            cursor += param_reserved_len6;
 
             // check cursor
             if(cursor > length || cursor > cursor_end)
@@ -417,15 +416,15 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 bool decodedCustomParameter = false;
                 
                 // try to decode a custom parameter
-                ICustom_Parameter custompCustom = 
+                ICustom_Parameter customParam = 
                     (ICustom_Parameter)
                         CustomParamDecodeFactory.DecodeCustomParameter(
                             ref bit_array, ref cursor, length);
-                if(custompCustom != null)
+                if(customParam != null)
                 {
                     if(cursor <= cursor_end)
                     {
-                        if(val.AddCustomParameter(custompCustom))
+                        if(val.AddCustomParameter(customParam))
                         {
                             decodedCustomParameter = true;
                         }
@@ -557,12 +556,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     // produces two nested parameters.
                     if (customXmlNodeList.Contains(fcList[i]) == false)
                     {
-                        ICustom_Parameter fic = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((System.Xml.XmlNode) fcList[i]);
-                        if (fic != null)
+                        ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((System.Xml.XmlNode) fcList[i]);
+                        if (customParam != null)
                         {
                             // A node that decodes but is not permitted here is dropped without any
                             // error.
-                            if (val.AddCustomParameter(fic))
+                            if (val.AddCustomParameter(customParam))
                             {
                                 customXmlNodeList.Add(fcList[i]);
                             }

@@ -60,7 +60,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             // Start of this parameter, kept so the 16-bit length can be patched in after the body
             // size is known.
-            int temo_cursor = cursor;
+            int param_start_position = cursor;
 
             if (tvCoding)
             {
@@ -141,11 +141,11 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (!tvCoding)
             {
                 // update the length header
-                uint customParamByteLength = (uint)(cursor - temo_cursor) / 8;
+                uint customParamByteLength = (uint)(cursor - param_start_position) / 8;
                 System.Collections.BitArray bits_length;
                 bits_length = Util.ConvertIntToBitArray(customParamByteLength, 16);
                 // Length sits 16 bits after the start, just after the reserved bits and type.
-                bits_length.CopyTo(bit_array, temo_cursor + 16);
+                bits_length.CopyTo(bit_array, param_start_position + 16);
             }
         }
 
@@ -155,16 +155,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (cursor >= length) //not the minimum number of bits for this param
                 return null;
 
-            ushort paramCount = 1;
             int len_dec = 0;
             int param_start_position = cursor;
             Object par_value;
-            int param_count = 0;
-            ArrayList ParamCountList = new ArrayList();
             PARAM_ThingMagicIDSLogStateLimitCounter param = new PARAM_ThingMagicIDSLogStateLimitCounter();
 
             // reserved  (6 Bits)
-            int cur_resvd = 0;
+            int type_num = 0;
                 // The first bit marks TV form, which this parameter has no decoding for.
                 param.tvCoding = bit_array[cursor];
                 if (param.tvCoding)
@@ -172,8 +169,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     return null;
                 }
                 cursor += 6;       
-                cur_resvd = (int)Util.CalculateVal(ref bit_array, ref cursor, 10);
-            if (cur_resvd != param.TypeID)
+                type_num = (int)Util.CalculateVal(ref bit_array, ref cursor, 10);
+            if (type_num != param.TypeID)
             {
                 cursor = param_start_position;
                 return null;
@@ -189,7 +186,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             param.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
             // Length is in bytes from the parameter start, so this is the end bit position used to
             // bound fields and sub-parameters.
-            int param_end_position = (int)param_start_position + param.length * 8;
+            int param_end_position = param_start_position + param.length * 8;
             UInt32 VendorID = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
             UInt32 VendorParamSubType = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
 
@@ -294,19 +291,15 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             temp += String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";
             temp += "\r\n";
                 // write lvs encodable parameter extremeLower
-            bool flag = false;
             temp += "  <thingmagic:extremeLower>" + Util.ConvertValueTypeToString(extremeLower, "u8", "") + "</thingmagic:extremeLower>";
             temp += "\r\n";
                 // write lvs encodable parameter lower
-            flag = false;
             temp += "  <thingmagic:lower>" + Util.ConvertValueTypeToString(lower, "u8", "") + "</thingmagic:lower>";
             temp += "\r\n";
                 // write lvs encodable parameter upper
-            flag = false;
             temp += "  <thingmagic:upper>" + Util.ConvertValueTypeToString(upper, "u8", "") + "</thingmagic:upper>";
             temp += "\r\n";
                 // write lvs encodable parameter extremeUpper
-            flag = false;
             temp += "  <thingmagic:extremeUpper>" + Util.ConvertValueTypeToString(extremeUpper, "u8", "") + "</thingmagic:extremeUpper>";
             temp += "\r\n";
             if (Custom != null)

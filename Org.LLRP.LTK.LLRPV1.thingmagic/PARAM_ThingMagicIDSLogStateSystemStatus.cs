@@ -61,7 +61,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             // Start position, used to patch the 16-bit length once all fields and sub-parameters
             // are written.
-            int temo_cursor = cursor;
+            int param_start_position = cursor;
 
             if (tvCoding)
             {
@@ -126,7 +126,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // Padding after the 1-bit Active field: 41 field bits plus 7 gives 48, a whole 6
             // bytes. The decoder skips the same 7 bits, so the two must change together.
-            cursor += 7;
+            cursor += param_reserved_len6;
 
             if (Custom != null)
             {
@@ -140,10 +140,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (!tvCoding)
             {
                 // update the length header
-                uint customParamByteLength = (uint)(cursor - temo_cursor) / 8;
+                uint customParamByteLength = (uint)(cursor - param_start_position) / 8;
                 System.Collections.BitArray bits_length;
                 bits_length = Util.ConvertIntToBitArray(customParamByteLength, 16);
-                bits_length.CopyTo(bit_array, temo_cursor + 16);
+                bits_length.CopyTo(bit_array, param_start_position + 16);
             }
         }
 
@@ -153,16 +153,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (cursor >= length) //not the minimum number of bits for this param
                 return null;
 
-            ushort paramCount = 1;
             int len_dec = 0;
             int param_start_position = cursor;
             Object par_value;
-            int param_count = 0;
-            ArrayList ParamCountList = new ArrayList();
             PARAM_ThingMagicIDSLogStateSystemStatus param = new PARAM_ThingMagicIDSLogStateSystemStatus();
 
             // reserved  (6 Bits)
-            int cur_resvd = 0;
+            int type_num = 0;
                 // TV-form input is refused and null is returned.
                 param.tvCoding = bit_array[cursor];
                 if (param.tvCoding)
@@ -170,8 +167,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     return null;
                 }
                 cursor += 6;       
-                cur_resvd = (int)Util.CalculateVal(ref bit_array, ref cursor, 10);
-            if (cur_resvd != param.TypeID)
+                type_num = (int)Util.CalculateVal(ref bit_array, ref cursor, 10);
+            if (type_num != param.TypeID)
             {
                 cursor = param_start_position;
                 return null;
@@ -187,7 +184,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             param.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
             // End bit of this parameter, taken from its byte length; field reads and
             // sub-parameters are checked against it.
-            int param_end_position = (int)param_start_position + param.length * 8;
+            int param_end_position = param_start_position + param.length * 8;
             UInt32 VendorID = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
             UInt32 VendorParamSubType = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
 
@@ -247,7 +244,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // Skips the padding so sub-parameter decoding starts on a byte boundary, matching
             // ToBitArray.
-            cursor += 7;
+            cursor += param_reserved_len6;
             /*
              * Subparameter decoding start
              * 
@@ -297,19 +294,15 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             temp += String.Format("    xsi:schemaLocation=\"{0} {1}\"", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/", "http://www.thingmagic.com/ltk/schema/extension/xml/1.0/thingmagic.xsd") + "\r\n>";
             temp += "\r\n";
                 // write lvs encodable parameter MeasurementAddressPointer
-            bool flag = false;
             temp += "  <thingmagic:MeasurementAddressPointer>" + Util.ConvertValueTypeToString(MeasurementAddressPointer, "u16", "") + "</thingmagic:MeasurementAddressPointer>";
             temp += "\r\n";
                 // write lvs encodable parameter NumMemReplacements
-            flag = false;
             temp += "  <thingmagic:NumMemReplacements>" + Util.ConvertValueTypeToString(NumMemReplacements, "u8", "") + "</thingmagic:NumMemReplacements>";
             temp += "\r\n";
                 // write lvs encodable parameter NumMeasurements
-            flag = false;
             temp += "  <thingmagic:NumMeasurements>" + Util.ConvertValueTypeToString(NumMeasurements, "u16", "") + "</thingmagic:NumMeasurements>";
             temp += "\r\n";
                 // write lvs encodable parameter Active
-            flag = false;
             temp += "  <thingmagic:Active>" + Util.ConvertValueTypeToString(Active, "u1", "") + "</thingmagic:Active>";
             temp += "\r\n";
             if (Custom != null)

@@ -233,9 +233,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
    ///</summary>
 	public override void ToBitArray(ref bool[] bit_array, ref int cursor)
 	{
-      // index0 marks the start of the header so the byte length can be patched in after the body
+      // startCursor marks the start of the header so the byte length can be patched in after the body
       // and any custom children are written.
-      int index0 = cursor;
+      int startCursor = cursor;
       // TV form is a single marker bit plus a 7-bit type; the TLV form below is 6 reserved bits, a
       // 10-bit type and a 16-bit length.
       if (tvCoding == true)
@@ -257,7 +257,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         cursor += 16;
       }
       // The vendor identifier and subtype each take 32 bits, so a TLV body starts 96 bits (12
-      // bytes) after index0.
+      // bytes) after startCursor.
       BitArray venId = Util.ConvertIntToBitArray(VendorIdentifier, 32);
       venId.CopyTo(bit_array, cursor);
       cursor += 32;
@@ -273,7 +273,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
         BitArray raw_bit_array = Util.ConvertObjToBitArray(raw, raw_len);
         raw_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)raw_bit_array.Length;
+        cursor += raw_bit_array.Length;
       }
       catch (Exception){}
       
@@ -282,7 +282,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
         BitArray range_bit_array = Util.ConvertObjToBitArray(range, range_len);
         range_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)range_bit_array.Length;
+        cursor += range_bit_array.Length;
       }
       catch (Exception){}
       
@@ -291,7 +291,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
         BitArray seti_bit_array = Util.ConvertObjToBitArray(seti, seti_len);
         seti_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)seti_bit_array.Length;
+        cursor += seti_bit_array.Length;
       }
       catch (Exception){}
       
@@ -300,7 +300,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
         BitArray Ext1_bit_array = Util.ConvertObjToBitArray(Ext1, Ext1_len);
         Ext1_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)Ext1_bit_array.Length;
+        cursor += Ext1_bit_array.Length;
       }
       catch (Exception){}
       
@@ -309,7 +309,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
         BitArray Ext2_bit_array = Util.ConvertObjToBitArray(Ext2, Ext2_len);
         Ext2_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)Ext2_bit_array.Length;
+        cursor += Ext2_bit_array.Length;
       }
       catch (Exception){}
       
@@ -318,19 +318,19 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
         BitArray AutoRangeDisable_bit_array = Util.ConvertObjToBitArray(AutoRangeDisable, AutoRangeDisable_len);
         AutoRangeDisable_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)AutoRangeDisable_bit_array.Length;
+        cursor += AutoRangeDisable_bit_array.Length;
       }
       catch (Exception){}
       
       // AutoRangeDisable occupies one bit; these 7 bits pad it to a full byte so VerifySensorID
       // starts on a byte boundary. FromBitArray skips the same 7 bits.
-      cursor += 7;
+      cursor += param_reserved_len8;
       
       try
       {
         BitArray VerifySensorID_bit_array = Util.ConvertObjToBitArray(VerifySensorID, VerifySensorID_len);
         VerifySensorID_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)VerifySensorID_bit_array.Length;
+        cursor += VerifySensorID_bit_array.Length;
       }
       catch (Exception){}
       
@@ -339,7 +339,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
         BitArray SFEType_bit_array = Util.ConvertObjToBitArray(SFEType, SFEType_len);
         SFEType_bit_array.CopyTo(bit_array, cursor);
-        cursor += (int)SFEType_bit_array.Length;
+        cursor += SFEType_bit_array.Length;
       }
       catch (Exception){}
       
@@ -355,12 +355,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       }
       // The length covers the header, the fixed fields and all custom children, in bytes. For
       // example, 12 header bytes plus 8 field bytes give 20, which is written into bits 16..31
-      // after index0.
+      // after startCursor.
       if (tvCoding == false)
       {
-        uint Length = (uint)(cursor - index0) / 8;
+        uint Length = (uint)(cursor - startCursor) / 8;
         BitArray len = Util.ConvertIntToBitArray(Length, 16);
-        len.CopyTo(bit_array, index0 + 16);
+        len.CopyTo(bit_array, startCursor + 16);
       }
 
 	}
@@ -375,11 +375,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
     {
         return null;
     }
-    ushort bytes = 1;
-    int valIndex = 0;
-    int index0 = cursor;
-    int iCustomParamCnt = 0;
-    ArrayList parsedXMLInputNodeList = new ArrayList();
+    ushort bitCount = 1;
+    int startCursor = cursor;
     PARAM_ThingMagicIDSSFEParam localParam = new PARAM_ThingMagicIDSSFEParam();
     int intTypeID = 0;
     // Only the TLV form is decoded; a TV-coded parameter returns null.
@@ -393,13 +390,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
     // On a type mismatch the cursor is rewound so that nothing is consumed.
     if (intTypeID != localParam.TypeID)
     {
-      cursor = index0;
+      cursor = startCursor;
       return null;
     }
     localParam.length = (UInt16)Util.DetermineFieldLength(ref bit_array, ref cursor);
-    // The end of this parameter in bits. For example, a length of 20 bytes gives index0 + 160,
+    // The end of this parameter in bits. For example, a length of 20 bytes gives startCursor + 160,
     // which bounds the fields and the custom children.
-    int cursor_limit = index0 + (localParam.length * 8);
+    int cursor_limit = startCursor + (localParam.length * 8);
 
       UInt32 extractedVendorID = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
       UInt32 extractedSubType = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
@@ -409,7 +406,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       if ((localParam.VendorIdentifier != extractedVendorID)
          || (localParam.ParameterSubtype != extractedSubType))
       {
-         cursor = index0;
+         cursor = startCursor;
          return null;
       }
       // From here on the parameter has been identified, so data that runs past the input or past
@@ -421,36 +418,36 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       object objVal;
       // The bit widths below mirror the wire layout written by ToBitArray: 16 bits for raw and 8
       // bits for each byte field.
-      bytes = 16;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(UInt16), bytes);
+      bitCount = 16;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(UInt16), bitCount);
       localParam.raw = (ushort)objVal;
       if (cursor > length || cursor > cursor_limit)
       {
           throw new System.Exception("Input data is not a complete LLRP message");
       }
-      bytes = 8;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bytes);
+      bitCount = 8;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bitCount);
       localParam.range = (byte)objVal;
       if (cursor > length || cursor > cursor_limit)
       {
           throw new System.Exception("Input data is not a complete LLRP message");
       }
-      bytes = 8;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bytes);
+      bitCount = 8;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bitCount);
       localParam.seti = (byte)objVal;
       if (cursor > length || cursor > cursor_limit)
       {
           throw new System.Exception("Input data is not a complete LLRP message");
       }
-      bytes = 8;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bytes);
+      bitCount = 8;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bitCount);
       localParam.Ext1 = (byte)objVal;
       if (cursor > length || cursor > cursor_limit)
       {
           throw new System.Exception("Input data is not a complete LLRP message");
       }
-      bytes = 8;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bytes);
+      bitCount = 8;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bitCount);
       localParam.Ext2 = (byte)objVal;
       if (cursor > length || cursor > cursor_limit)
       {
@@ -458,24 +455,24 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       }
       // The single flag bit is followed by the 7 pad bits that ToBitArray inserts. The pad is
       // skipped without being read.
-      bytes = 1;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(bool), bytes);
+      bitCount = 1;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(bool), bitCount);
       localParam.AutoRangeDisable = (bool)objVal;
-      cursor = cursor + 7;
+      cursor = cursor + param_reserved_len8;
       if (cursor > length || cursor > cursor_limit)
       {
           throw new System.Exception("Input data is not a complete LLRP message");
       }
-      bytes = 8;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bytes);
+      bitCount = 8;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(Byte), bitCount);
       localParam.VerifySensorID = (byte)objVal;
       if (cursor > length || cursor > cursor_limit)
       {
           throw new System.Exception("Input data is not a complete LLRP message");
       }
       // SFEType is read as 8 bits into a UInt32 and then cast to the enum.
-      bytes = 8;
-      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(UInt32), bytes);
+      bitCount = 8;
+      Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(UInt32), bitCount);
       localParam.SFEType = (ENUM_ThingMagicCustomIDSSFEType)(UInt32)objVal;
 
 
@@ -487,10 +484,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
       {
           int tmp_cursor = cursor;
           bool BreakOutOfLoop = true;
-          ICustom_Parameter obuf = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
-          if (obuf != null )
+          ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
+          if (customParam != null )
           {
-              if (cursor <= cursor_limit && localParam.AddCustomParameter(obuf) == true)
+              if (cursor <= cursor_limit && localParam.AddCustomParameter(customParam) == true)
               {
                   BreakOutOfLoop = false;
               }

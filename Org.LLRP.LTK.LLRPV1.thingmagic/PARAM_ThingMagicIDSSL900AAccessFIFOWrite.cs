@@ -36,8 +36,8 @@ public  class PARAM_ThingMagicIDSSL900AAccessFIFOWrite : PARAM_Custom, IAccessCo
 	{
 		// Vendor and subtype are fixed here and checked against the wire by FromBitArray, which
 		// rejects a parameter whose values differ.
-		this.VendorIdentifier = (uint) 26554;
-		this.ParameterSubtype = (uint) 113;
+		this.VendorIdentifier = 26554;
+		this.ParameterSubtype = 113;
 
 	}
 
@@ -74,7 +74,7 @@ public  class PARAM_ThingMagicIDSSL900AAccessFIFOWrite : PARAM_Custom, IAccessCo
 		// TV coding writes a 1 bit and a 7-bit type with no length field; otherwise a 6-bit gap, a
 		// 10-bit type and a 16-bit length slot filled in at the end.
 		if(tvCoding){
-		   bit_array[cursor] = (bool)true;
+		   bit_array[cursor] = true;
 		   cursor++;
 		
 		   BitArray cTypeID = Util.ConvertIntToBitArray((uint)(this.typeID), 7);
@@ -112,7 +112,6 @@ public  class PARAM_ThingMagicIDSSL900AAccessFIFOWrite : PARAM_Custom, IAccessCo
 			// Any exception while encoding the payload is swallowed, so the cursor may stop part
 			// way and the length written below still covers only what was emitted.
 			try{
-		int writePayLoad_cursor = cursor;
 		BitArray writePayLoad_array = Util.ConvertIntToBitArray((uint)this.writePayLoad.Count, 16);
 		writePayLoad_array.CopyTo(bit_array, cursor);
 		cursor += 16;
@@ -153,14 +152,11 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWrite FromBitArray (ref Bit
 		// Null means nothing decodable here; callers use it to try the next parameter type.
 		if(cursor >= length) return null;
 
-		int UnknownVariable	= 0; 
-		ushort	x_len  = 1;
 		int	fieldLen; 
 		object ValObj;
 		int old_cursor = cursor;
-		ArrayList pArray= new ArrayList();
 		PARAM_ThingMagicIDSSL900AAccessFIFOWrite res = new PARAM_ThingMagicIDSSL900AAccessFIFOWrite(); 
-		int currentLevel = 0; 
+		int paramType = 0; 
 
 		// Only the TLV form is decoded, so a TV-coded bit yields null, and the cursor stays where
 		// it was.
@@ -171,8 +167,8 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWrite FromBitArray (ref Bit
 			return null;
 		}
 		cursor += 6;
-		currentLevel = (int)Util.CalculateVal(ref bit_array, ref cursor, 10); 
-		if(currentLevel != res.TypeID) 
+		paramType = (int)Util.CalculateVal(ref bit_array, ref cursor, 10); 
+		if(paramType != res.TypeID) 
 		{ 
 			// Restoring the cursor lets the caller try another parameter type at the same
 			// position.
@@ -198,7 +194,7 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWrite FromBitArray (ref Bit
 		{
 		   throw new System.Exception("Input data is not a complete LLRP message");
 		}
-		// get (x_len)
+		// get the payload length
 		fieldLen = Util.DetermineFieldLength(ref (bit_array), ref (cursor));
 
          // fieldLen is the element count read just before, so the payload is a counted byte
@@ -212,12 +208,12 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWrite FromBitArray (ref Bit
 		{
 		      Boolean isSuccessfullyDecoded = false;
 		      int param_old_cursor = cursor;
-		      ICustom_Parameter temp_cstom_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
-		      if(temp_cstom_param!=null)
+		      ICustom_Parameter custom_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
+		      if(custom_param!=null)
 				{
 					if (cursor <= reservedBitsUntil)
 					{
-						if(res.AddCustomParameter(temp_cstom_param))
+						if(res.AddCustomParameter(custom_param))
 						{
 							isSuccessfullyDecoded = true;
 						}
@@ -297,21 +293,21 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWrite FromBitArray (ref Bit
        res.writePayLoad = (ByteArray)Util.ParseArrayTypeFromString(strVal, "u8v", "");
 		// The command request is excluded so it is not decoded a second time as a custom child.
 		string[] tmp_exclude_str = {"ThingMagicIDSSL900ACommandRequest"}; 
-		ArrayList ss = XmlUtil.GetXmlNodeCustomChildren(node, tmp_exclude_str, ns); 
+		ArrayList custom_nodes = XmlUtil.GetXmlNodeCustomChildren(node, tmp_exclude_str, ns); 
  		// checks for vendor tag
-		if(ss != null)
+		if(custom_nodes != null)
 		{
-			for(int tmp_index = 0; tmp_index < ss.Count; tmp_index ++)
+			for(int tmp_index = 0; tmp_index < custom_nodes.Count; tmp_index ++)
 			{ 
 				// arrayList records nodes already added, so the same node is never added twice.
-				if(!arrayList.Contains(ss[tmp_index]))
+				if(!arrayList.Contains(custom_nodes[tmp_index]))
 				{
-					ICustom_Parameter tmp_custom = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)ss[tmp_index]); 
+					ICustom_Parameter tmp_custom = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)custom_nodes[tmp_index]); 
 					if(tmp_custom!=null)
 					{
 						if(res.AddCustomParameter(tmp_custom))
 						{
-							arrayList.Add(ss[tmp_index]); 
+							arrayList.Add(custom_nodes[tmp_index]); 
 						}
 					}
 				}

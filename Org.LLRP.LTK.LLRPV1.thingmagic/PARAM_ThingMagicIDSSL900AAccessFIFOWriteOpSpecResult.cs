@@ -38,10 +38,10 @@ public  class PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult : PARAM_Custo
 	{
 		// Subtype 114 pairs this result with the write command, which uses 113; FromBitArray
 		// rejects any other vendor or subtype.
-		this.VendorIdentifier = (uint) 26554;
-		this.ParameterSubtype = (uint) 114;
+		this.VendorIdentifier = 26554;
+		this.ParameterSubtype = 114;
 
-		this.OpSpecID = (ushort)(0); 
+		this.OpSpecID = 0; 
 
 	}
 
@@ -78,7 +78,7 @@ public  class PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult : PARAM_Custo
 		// Header layout matches the command: TV uses 1+7 bits, TLV uses 6+10 bits plus a 16-bit
 		// length slot patched at the end.
 		if(tvCoding){
-		   bit_array[cursor] = (bool)true;
+		   bit_array[cursor] = true;
 		   cursor++;
 		
 		   BitArray cTypeID = Util.ConvertIntToBitArray((uint)(this.typeID), 7);
@@ -151,14 +151,11 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 {
 		if(cursor >= length) return null;
 
-		int UnknownVariable	= 0; 
-		ushort	x_len  = 1;
 		int	fieldLen; 
 		object ValObj;
 		int old_cursor = cursor;
-		ArrayList pArray= new ArrayList();
 		PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult res = new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult(); 
-		int currentLevel = 0; 
+		int param_type = 0; 
 
 		// TV-coded input is not handled, so this returns null without decoding further.
 		res.tvCoding = bit_array[cursor];
@@ -168,9 +165,9 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 			return null;
 		}
 		cursor += 6;
-		currentLevel = (int)Util.CalculateVal(ref bit_array, ref cursor, 10); 
+		param_type = (int)Util.CalculateVal(ref bit_array, ref cursor, 10); 
 		// A type mismatch rewinds the cursor so another parameter type can be tried here.
-		if(currentLevel != res.TypeID) 
+		if(param_type != res.TypeID) 
 		{ 
 			cursor = old_cursor; 
 			return null; 
@@ -178,7 +175,7 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 
 		res.length  = (ushort)Util.DetermineFieldLength(ref bit_array, ref (cursor)); 
 		// End of this parameter in bits, used to bound the fixed fields and the custom parameters.
-		int reservedBitsUntil = old_cursor+res.length*8;
+		int end_position = old_cursor+res.length*8;
 		uint tmp_vendorId = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
 		uint tmp_subType = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
 		if((res.VendorIdentifier!=tmp_vendorId) || (res.ParameterSubtype != tmp_subType)){ 
@@ -188,7 +185,7 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 
 		// Thrown when the fixed fields would start past the input or past this parameter's
 		// declared length.
-		if (cursor > length || cursor > reservedBitsUntil)
+		if (cursor > length || cursor > end_position)
 		{
 		   throw new System.Exception("Input data is not a complete LLRP message");
 		}
@@ -198,7 +195,7 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 		Util.ConvertBitArrayToObj(ref (bit_array), ref (cursor), out (ValObj), typeof(UInt32), fieldLen);
 		// Any 8-bit value is cast, so a number with no named enum member still decodes.
 		res.Result = (ENUM_ThingMagicCustomTagOpSpecResultType)(UInt32)ValObj;
-		if (cursor > length || cursor > reservedBitsUntil)
+		if (cursor > length || cursor > end_position)
 		{
 		   throw new System.Exception("Input data is not a complete LLRP message");
 		}
@@ -213,12 +210,12 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 		{
 		      Boolean isSuccessfullyDecoded = false;
 		      int param_old_cursor = cursor;
-		      ICustom_Parameter temp_cstom_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
-		      if(temp_cstom_param!=null)
+		      ICustom_Parameter custom_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
+		      if(custom_param!=null)
 				{
-					if (cursor <= reservedBitsUntil)
+					if (cursor <= end_position)
 					{
-						if(res.AddCustomParameter(temp_cstom_param))
+						if(res.AddCustomParameter(custom_param))
 						{
 							isSuccessfullyDecoded = true;
 						}
@@ -249,7 +246,7 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
 
 
 		int i;
-		str+= "  <thingmagic:Result>"+ ((ENUM_ThingMagicCustomTagOpSpecResultType) this.Result).ToString()+"</thingmagic:Result>";
+		str+= "  <thingmagic:Result>"+ this.Result.ToString()+"</thingmagic:Result>";
 		str+= "\r\n";
 		str+= "  <thingmagic:OpSpecID>"+ Util.ConvertValueTypeToString(this.OpSpecID, "u16", "")+"</thingmagic:OpSpecID>";
 		str+= "\r\n";
@@ -284,21 +281,21 @@ public static new PARAM_ThingMagicIDSSL900AAccessFIFOWriteOpSpecResult FromBitAr
        res.OpSpecID = (UInt16)Util.ParseValueTypeFromString(strVal, "u16", "");
 		// Nothing is excluded because this parameter has no named sub-parameters.
 		string[] tmp_exclude_str = {}; 
-		ArrayList ss = XmlUtil.GetXmlNodeCustomChildren(node, tmp_exclude_str, ns); 
+		ArrayList custom_param_list = XmlUtil.GetXmlNodeCustomChildren(node, tmp_exclude_str, ns); 
  		// checks for vendor tag
-		if(ss != null)
+		if(custom_param_list != null)
 		{
-			for(int tmp_index = 0; tmp_index < ss.Count; tmp_index ++)
+			for(int tmp_index = 0; tmp_index < custom_param_list.Count; tmp_index ++)
 			{ 
 				// Skips nodes already added so a node is never stored twice.
-				if(!arrayList.Contains(ss[tmp_index]))
+				if(!arrayList.Contains(custom_param_list[tmp_index]))
 				{
-					ICustom_Parameter tmp_custom = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)ss[tmp_index]); 
+					ICustom_Parameter tmp_custom = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)custom_param_list[tmp_index]); 
 					if(tmp_custom!=null)
 					{
 						if(res.AddCustomParameter(tmp_custom))
 						{
-							arrayList.Add(ss[tmp_index]); 
+							arrayList.Add(custom_param_list[tmp_index]); 
 						}
 					}
 				}

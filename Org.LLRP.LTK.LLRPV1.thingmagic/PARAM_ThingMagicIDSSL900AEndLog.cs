@@ -90,12 +90,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             cursor += 16 ;
           }
    
-          BitArray custom_bit_array1 = Util.ConvertIntToBitArray (this.VendorIdentifier, 32);
-          custom_bit_array1.CopyTo (bit_array, cursor);
+          BitArray custom_bit_array = Util.ConvertIntToBitArray (this.VendorIdentifier, 32);
+          custom_bit_array.CopyTo (bit_array, cursor);
           cursor += 32;
     
-          custom_bit_array1 = Util.ConvertIntToBitArray (this.ParameterSubtype, 32);
-          custom_bit_array1.CopyTo (bit_array, cursor);
+          custom_bit_array = Util.ConvertIntToBitArray (this.ParameterSubtype, 32);
+          custom_bit_array.CopyTo (bit_array, cursor);
           cursor += 32;
 
           if (this.ThingMagicIDSSL900ACommandRequest != null)
@@ -131,15 +131,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             if (cursor >= length) return null;
             
-            UInt16 parHeader = 1;
-            int parLength = 0;
             int head = cursor;
             
-            int numExtra = 0;
-            ArrayList paramSeen = new ArrayList ();
-            
             PARAM_ThingMagicIDSSL900AEndLog param = new PARAM_ThingMagicIDSSL900AEndLog ();
-            int startCursor = 0;
+            int paramType = 0;
     
             param.tvCoding = bit_array[cursor];
             if (param.tvCoding)
@@ -148,8 +143,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }
 
             cursor += 6;
-            startCursor = (int)Org.LLRP.LTK.LLRPV1.DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
-           if (startCursor != param.TypeID)
+            paramType = (int)Org.LLRP.LTK.LLRPV1.DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
+           if (paramType != param.TypeID)
             {
                 cursor = head ;
                  return null;
@@ -175,12 +170,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             {
                 int temppos = cursor;
                 bool matched = false;
-                ICustom_Parameter aParam9141 = CustomParamDecodeFactory.DecodeCustomParameter (ref bit_array, ref cursor, length);
-                if (aParam9141 != null)
+                ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeCustomParameter (ref bit_array, ref cursor, length);
+                if (customParam != null)
                 {
                     if (cursor <= endPos)
                     {
-                        if (param.AddCustomParameter(aParam9141))
+                        if (param.AddCustomParameter(customParam))
                         {
                             matched = true;
                         } 
@@ -258,10 +253,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     // not recorded.
                     if (!paramSeen.Contains(customParameterList[i]))
                     {
-                        ICustom_Parameter aParam2736 = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customParameterList[i]);
-                        if (aParam2736 != null)
+                        ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customParameterList[i]);
+                        if (customParam != null)
                         {
-                            if (param.AddCustomParameter(aParam2736))
+                            if (param.AddCustomParameter(customParam))
                             {
                                 paramSeen.Add(customParameterList[i]);
                             } 

@@ -181,7 +181,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
   /// caller can try another parameter type at the same position.
   /// </summary>
   public static PARAM_ThingMagicIDSSL900ALogStateOpSpecResult FromBitArray(ref BitArray bit_array, ref int cursor, int length){
-   object custom_type;
+   object field_value;
    int start_position;
    int bit_field_count = 0;
    int uVal = 0;
@@ -218,13 +218,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
    if (cursor > length || cursor > end_of_param_position)
     throw new Exception("Input data is not a complete LLRP message");    
    bit_field_count = 8;
-   Util.ConvertBitArrayToObj(ref bit_array, ref cursor , out custom_type, typeof(uint), bit_field_count);
-   param.Result = (ENUM_ThingMagicCustomTagOpSpecResultType) (uint) custom_type;
+   Util.ConvertBitArrayToObj(ref bit_array, ref cursor , out field_value, typeof(uint), bit_field_count);
+   param.Result = (ENUM_ThingMagicCustomTagOpSpecResultType) (uint) field_value;
    if (cursor > length || cursor > end_of_param_position)
     throw new Exception("Input data is not a complete LLRP message");    
    bit_field_count = 16;
-   Util.ConvertBitArrayToObj(ref bit_array, ref cursor , out custom_type, typeof(ushort), bit_field_count);
-   param.OpSpecID = (ushort) custom_type;
+   Util.ConvertBitArrayToObj(ref bit_array, ref cursor , out field_value, typeof(ushort), bit_field_count);
+   param.OpSpecID = (ushort) field_value;
    // The nested log state may come back null, in which case the cursor stays put and decoding
    // moves on to the byte stream.
    param.ThingMagicIDSLogState = PARAM_ThingMagicIDSLogState.FromBitArray(ref bit_array,ref cursor,length);
@@ -232,8 +232,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
     throw new Exception("Input data is not a complete LLRP message");    
    // Reads the 16-bit count prefix that ToBitArray writes ahead of the bytes.
    bit_field_count = Util.DetermineFieldLength(ref bit_array, ref cursor);
-   Util.ConvertBitArrayToObj(ref bit_array, ref cursor , out custom_type, typeof(Org.LLRP.LTK.LLRPV1.DataType.ByteArray), bit_field_count);
-   param.LogStateByteStream = (Org.LLRP.LTK.LLRPV1.DataType.ByteArray)custom_type;
+   Util.ConvertBitArrayToObj(ref bit_array, ref cursor , out field_value, typeof(Org.LLRP.LTK.LLRPV1.DataType.ByteArray), bit_field_count);
+   param.LogStateByteStream = (Org.LLRP.LTK.LLRPV1.DataType.ByteArray)field_value;
    #region decode custom parameters
    // Keeps reading trailing custom parameters until one fails to decode, runs past this
    // parameter's end or is refused; the cursor is then rewound to just before it.

@@ -101,12 +101,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             cursor += 16 ;
           }
    
-          BitArray custom_bit_array1 = Util.ConvertIntToBitArray (this.VendorIdentifier, 32);
-          custom_bit_array1.CopyTo (bit_array, cursor);
+          BitArray custom_bit_array = Util.ConvertIntToBitArray (this.VendorIdentifier, 32);
+          custom_bit_array.CopyTo (bit_array, cursor);
           cursor += 32;
     
-          custom_bit_array1 = Util.ConvertIntToBitArray (this.ParameterSubtype, 32);
-          custom_bit_array1.CopyTo (bit_array, cursor);
+          custom_bit_array = Util.ConvertIntToBitArray (this.ParameterSubtype, 32);
+          custom_bit_array.CopyTo (bit_array, cursor);
           cursor += 32;
 
           if (this.ThingMagicIDSSL900ACommandRequest != null)
@@ -151,15 +151,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             if (cursor >= length) return null;
             
-            UInt16 parHeader = 1;
-            int parLength = 0;
             int head = cursor;
             
-            int numExtra = 0;
-            ArrayList paramSeen = new ArrayList ();
-            
             PARAM_ThingMagicIDSSL900AStartLog param = new PARAM_ThingMagicIDSSL900AStartLog ();
-            int startCursor = 0;
+            int paramType = 0;
     
             param.tvCoding = bit_array[cursor];
             if (param.tvCoding)
@@ -168,8 +163,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }
 
             cursor += 6;
-            startCursor = (int)Org.LLRP.LTK.LLRPV1.DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
-           if (startCursor != param.TypeID)
+            paramType = (int)Org.LLRP.LTK.LLRPV1.DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
+           if (paramType != param.TypeID)
             {
                 cursor = head ;
                  return null;
@@ -193,10 +188,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
              throw new System.Exception ("Input data is not a complete LLRP message");
             }
             // StartTime is always read as 32 bits, whatever width the encoder used.
-            startCursor = 32;
+            int fieldLen = 32;
       
      	     object objV ; 
-    	     Org.LLRP.LTK.LLRPV1.DataType.Util.ConvertBitArrayToObj (ref bit_array, ref cursor, out objV, typeof(UInt32), startCursor);
+    	     Org.LLRP.LTK.LLRPV1.DataType.Util.ConvertBitArrayToObj (ref bit_array, ref cursor, out objV, typeof(UInt32), fieldLen);
     	     param.StartTime = (UInt32)objV;
 
             // Takes trailing custom parameters until one fails to decode, extends past endPos, or
@@ -206,12 +201,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             {
                 int temppos = cursor;
                 bool matched = false;
-                ICustom_Parameter aParam9141 = CustomParamDecodeFactory.DecodeCustomParameter (ref bit_array, ref cursor, length);
-                if (aParam9141 != null)
+                ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeCustomParameter (ref bit_array, ref cursor, length);
+                if (customParam != null)
                 {
                     if (cursor <= endPos)
                     {
-                        if (param.AddCustomParameter(aParam9141))
+                        if (param.AddCustomParameter(customParam))
                         {
                             matched = true;
                         } 
@@ -299,10 +294,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     // only after AddCustomParameter accepts it.
                     if (!paramSeen.Contains(customParameterList[i]))
                     {
-                        ICustom_Parameter aParam2736 = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customParameterList[i]);
-                        if (aParam2736 != null)
+                        ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customParameterList[i]);
+                        if (customParam != null)
                         {
-                            if (param.AddCustomParameter(aParam2736))
+                            if (param.AddCustomParameter(customParam))
                             {
                                 paramSeen.Add(customParameterList[i]);
                             } 

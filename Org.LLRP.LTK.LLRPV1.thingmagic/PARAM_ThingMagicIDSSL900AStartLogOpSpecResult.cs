@@ -100,12 +100,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             cursor += 16 ;
           }
    
-          BitArray custom_bit_array1 = Util.ConvertIntToBitArray (this.VendorIdentifier, 32);
-          custom_bit_array1.CopyTo (bit_array, cursor);
+          BitArray custom_bit_array = Util.ConvertIntToBitArray (this.VendorIdentifier, 32);
+          custom_bit_array.CopyTo (bit_array, cursor);
           cursor += 32;
     
-          custom_bit_array1 = Util.ConvertIntToBitArray (this.ParameterSubtype, 32);
-          custom_bit_array1.CopyTo (bit_array, cursor);
+          custom_bit_array = Util.ConvertIntToBitArray (this.ParameterSubtype, 32);
+          custom_bit_array.CopyTo (bit_array, cursor);
           cursor += 32;
 
          // An exception while encoding Result or OpSpecID is swallowed, and that field adds no
@@ -150,15 +150,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
             if (cursor >= length) return null;
             
-            UInt16 parHeader = 1;
-            int parLength = 0;
             int head = cursor;
             
-            int numExtra = 0;
-            ArrayList paramSeen = new ArrayList ();
-            
             PARAM_ThingMagicIDSSL900AStartLogOpSpecResult param = new PARAM_ThingMagicIDSSL900AStartLogOpSpecResult ();
-            int startCursor = 0;
+            int paramType = 0;
     
             param.tvCoding = bit_array[cursor];
             if (param.tvCoding)
@@ -167,8 +162,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }
 
             cursor += 6;
-            startCursor = (int)Org.LLRP.LTK.LLRPV1.DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
-           if (startCursor != param.TypeID)
+            paramType = (int)Org.LLRP.LTK.LLRPV1.DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
+           if (paramType != param.TypeID)
             {
                 cursor = head ;
                  return null;
@@ -188,24 +183,24 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
     
             // Result is read as 8 bits and then cast to the enum. Values with no named member are
             // kept as raw numbers.
-            startCursor = 8;
+            int fieldLen = 8;
             if (cursor > length || cursor > endPos)
             {
              throw new System.Exception ("Input data is not a complete LLRP message");
             }
       
      	     object objV ; 
-    	     Org.LLRP.LTK.LLRPV1.DataType.Util.ConvertBitArrayToObj (ref bit_array, ref cursor, out objV, typeof(UInt32), startCursor);
+    	     Org.LLRP.LTK.LLRPV1.DataType.Util.ConvertBitArrayToObj (ref bit_array, ref cursor, out objV, typeof(UInt32), fieldLen);
     	     param.Result = (ENUM_ThingMagicCustomTagOpSpecResultType)(UInt32)objV;
             // OpSpecID is read as a 16-bit value.
-            startCursor = 16;
+            fieldLen = 16;
             if (cursor > length || cursor > endPos)
             {
              throw new System.Exception ("Input data is not a complete LLRP message");
             }
       
      	     
-    	     Org.LLRP.LTK.LLRPV1.DataType.Util.ConvertBitArrayToObj (ref bit_array, ref cursor, out objV, typeof(UInt16), startCursor);
+    	     Org.LLRP.LTK.LLRPV1.DataType.Util.ConvertBitArrayToObj (ref bit_array, ref cursor, out objV, typeof(UInt16), fieldLen);
     	     param.OpSpecID = (UInt16)objV;
 
             // Consumes trailing custom parameters while each one decodes, ends within endPos, and
@@ -214,12 +209,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             {
                 int temppos = cursor;
                 bool matched = false;
-                ICustom_Parameter aParam9141 = CustomParamDecodeFactory.DecodeCustomParameter (ref bit_array, ref cursor, length);
-                if (aParam9141 != null)
+                ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeCustomParameter (ref bit_array, ref cursor, length);
+                if (customParam != null)
                 {
                     if (cursor <= endPos)
                     {
-                        if (param.AddCustomParameter(aParam9141))
+                        if (param.AddCustomParameter(customParam))
                         {
                             matched = true;
                         } 
@@ -300,10 +295,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     // AddCustomParameter accepts it.
                     if (!paramSeen.Contains(customParameterList[i]))
                     {
-                        ICustom_Parameter aParam6253 = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customParameterList[i]);
-                        if (aParam6253 != null)
+                        ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customParameterList[i]);
+                        if (customParam != null)
                         {
-                            if (param.AddCustomParameter(aParam6253))
+                            if (param.AddCustomParameter(customParam))
                             {
                                 paramSeen.Add(customParameterList[i]);
                             } 

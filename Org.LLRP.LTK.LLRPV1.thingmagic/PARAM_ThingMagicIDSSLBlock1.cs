@@ -45,8 +45,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         {
 		    // Every instance is stamped with vendor 26554 and subtype 123. FromBitArray rejects
 		    // any input whose header carries other values.
-		    this.VendorIdentifier = (uint)26554;
-		    this.ParameterSubtype = (uint)123;
+		    this.VendorIdentifier = 26554;
+		    this.ParameterSubtype = 123;
         }
         
         /// <summary>
@@ -105,12 +105,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // The vendor id and subtype follow the header, making 12 bytes in total before the
             // first field.
-            System.Collections.BitArray ba0 = Util.ConvertIntToBitArray((uint)this.VendorIdentifier, 32);
-            ba0.CopyTo(bit_array, cursor);
+            System.Collections.BitArray id_ba = Util.ConvertIntToBitArray((uint)this.VendorIdentifier, 32);
+            id_ba.CopyTo(bit_array, cursor);
             cursor += 32;
 
-            ba0 = Util.ConvertIntToBitArray((uint)this.ParameterSubtype, 32);
-            ba0.CopyTo(bit_array, cursor);
+            id_ba = Util.ConvertIntToBitArray((uint)this.ParameterSubtype, 32);
+            id_ba.CopyTo(bit_array, cursor);
             cursor += 32;
 
             if (raw != null)
@@ -240,12 +240,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (cursor >= length) // If there are no more bits to process
                 return null;
 
-            ushort param_reserved_len7 = 1;
-
             int outer_length = 0;
             int cursorSaved4length = cursor;
-            int Custom_count = 0;
-            ArrayList Custom_lst = new ArrayList();
 
             //Initialize a parameter type object
             PARAM_ThingMagicIDSSLBlock1 ret_param = new PARAM_ThingMagicIDSSLBlock1();
