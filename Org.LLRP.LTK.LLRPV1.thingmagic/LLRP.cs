@@ -67,7 +67,7 @@ public class PARAM_ThingMagicNXPUntraceableAuthentication : PARAM_Custom,
 	}
     public override void ToBitArray (ref bool[] bit_array, ref int cursor)
     {
-		int ec = cursor;
+		int startCursor = cursor;
 
 		BitArray temp;
 		if(this.tvCoding)
@@ -131,13 +131,13 @@ public class PARAM_ThingMagicNXPUntraceableAuthentication : PARAM_Custom,
 		if(!this.tvCoding)
 		{
 			// The length is only known once every field and nested parameter has been written, so
-			// it is back-filled into the 16 bits reserved at ec + 16, after the 6 reserved bits
+			// it is back-filled into the 16 bits reserved at startCursor + 16, after the 6 reserved bits
 			// and the 10-bit type. It counts bytes, so the written bit total must be a multiple of
 			// 8. For example, a header of 32 bits plus 32 for the vendor, 32 for the subtype and 8
 			// for authType gives 104 bits, which is 13 bytes.
-			uint len = (uint) (cursor - ec)/8;
+			uint len = (uint) (cursor - startCursor)/8;
 			temp = DataType.Util.ConvertIntToBitArray(len, 16);
-			temp.CopyTo(bit_array, ec + 16);
+			temp.CopyTo(bit_array, startCursor + 16);
 		}
 	}
 
@@ -149,12 +149,12 @@ public class PARAM_ThingMagicNXPUntraceableAuthentication : PARAM_Custom,
 			return null;
 
 		int sizeofInt = 0;
-		int sizeOfObject = cursor;
+		int startCursor = cursor;
 		object var;
 		PARAM_ThingMagicNXPUntraceableAuthentication decodedParam = new PARAM_ThingMagicNXPUntraceableAuthentication();
-		int numBytesDecoded;
+		int paramType;
 
-		decodedParam.tvCoding = (bool)bit_array[cursor];
+		decodedParam.tvCoding = bit_array[cursor];
 
 		// Only TLV form is decoded. A TV-coded header yields null without moving the cursor.
 		if(decodedParam.tvCoding)
@@ -163,19 +163,19 @@ public class PARAM_ThingMagicNXPUntraceableAuthentication : PARAM_Custom,
 			cursor += 6;
 
 
-		numBytesDecoded = (int)DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
+		paramType = (int)DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
 		//If not the expected type then return from here.
-		if(numBytesDecoded != decodedParam.TypeID)
+		if(paramType != decodedParam.TypeID)
 		{
 			//reset the cursor to start position
-			cursor = sizeOfObject;
+			cursor = startCursor;
 			return null;
 		}
 
 		decodedParam.length = (ushort)DataType.Util.DetermineFieldLength(ref bit_array, ref cursor);
 		// This is the bit position where this parameter ends, taken from its declared byte length.
 		// Nested custom parameters that would run past it are rejected.
-		int paramEndIndex = sizeOfObject + decodedParam.length * 8 ;
+		int paramEndIndex = startCursor + decodedParam.length * 8 ;
 
 		//Check whether the Vendor id and paramter subtype
 		uint VendorId = (uint)DataType.Util.CalculateVal(ref bit_array, ref cursor, 32);
@@ -186,7 +186,7 @@ public class PARAM_ThingMagicNXPUntraceableAuthentication : PARAM_Custom,
 		if(decodedParam.VendorIdentifier != VendorId || decodedParam.ParameterSubtype != ParamSubType)
 		{
 			//reset the cursor to start position
-			cursor = sizeOfObject;
+			cursor = startCursor;
 			return null;
 		}
 	  
@@ -221,13 +221,13 @@ public class PARAM_ThingMagicNXPUntraceableAuthentication : PARAM_Custom,
 			int oldIndex = cursor;
 			bool success = false;
 
-            ICustom_Parameter linkParam = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
-            if(linkParam != null)
+            ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
+            if(customParam != null)
             {
                 if(cursor <= paramEndIndex)
                 {
 
-                    if(decodedParam.AddCustomParameter(linkParam))
+                    if(decodedParam.AddCustomParameter(customParam))
                         success = true;
                 }
             }
@@ -393,7 +393,7 @@ public class PARAM_ThingMagicNXPTAM1AuthenticationData : PARAM_Custom,
 	}
     public override void ToBitArray (ref bool[] bit_array, ref int cursor)
     {
-		int ec = cursor;
+		int startCursor = cursor;
 
 		BitArray temp;
 		if(this.tvCoding)
@@ -483,13 +483,13 @@ public class PARAM_ThingMagicNXPTAM1AuthenticationData : PARAM_Custom,
 
 		if(!this.tvCoding)
 		{
-			// This back-fills the byte length into the 16 bits reserved at ec + 16, once the body
+			// This back-fills the byte length into the 16 bits reserved at startCursor + 16, once the body
 			// size is known. The bit count is divided by 8, so 6 reserved + 10 type + 16 length +
 			// 64 ID bits + four 8-bit fields + a 16-bit count + 2 key bytes gives 160 bits, which
 			// is a length of 20.
-			uint len = (uint) (cursor - ec)/8;
+			uint len = (uint) (cursor - startCursor)/8;
 			temp = DataType.Util.ConvertIntToBitArray(len, 16);
-			temp.CopyTo(bit_array, ec + 16);
+			temp.CopyTo(bit_array, startCursor + 16);
 		}
 	}
 
@@ -501,12 +501,12 @@ public class PARAM_ThingMagicNXPTAM1AuthenticationData : PARAM_Custom,
 			return null;
 
 		int sizeofInt = 0;
-		int sizeOfObject = cursor;
+		int startCursor = cursor;
 		object var;
 		PARAM_ThingMagicNXPTAM1AuthenticationData decodedParam = new PARAM_ThingMagicNXPTAM1AuthenticationData();
-		int numBytesDecoded;
+		int paramType;
 
-		decodedParam.tvCoding = (bool)bit_array[cursor];
+		decodedParam.tvCoding = bit_array[cursor];
 
 		// Only TLV form is decoded. A TV-coded header yields null without moving the cursor.
 		if(decodedParam.tvCoding)
@@ -515,19 +515,19 @@ public class PARAM_ThingMagicNXPTAM1AuthenticationData : PARAM_Custom,
 			cursor += 6;
 
 
-		numBytesDecoded = (int)DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
+		paramType = (int)DataType.Util.CalculateVal(ref bit_array, ref cursor, 10);
 		//If not the expected type then return from here.
-		if(numBytesDecoded != decodedParam.TypeID)
+		if(paramType != decodedParam.TypeID)
 		{
 			//reset the cursor to start position
-			cursor = sizeOfObject;
+			cursor = startCursor;
 			return null;
 		}
 
 		decodedParam.length = (ushort)DataType.Util.DetermineFieldLength(ref bit_array, ref cursor);
 		// This is the bit position where this parameter ends, taken from its declared byte length.
 		// The field checks and the custom-parameter loop are bounded by it.
-		int paramEndIndex = sizeOfObject + decodedParam.length * 8 ;
+		int paramEndIndex = startCursor + decodedParam.length * 8 ;
 
 		//Check whether the Vendor id and paramter subtype
 		uint VendorId = (uint)DataType.Util.CalculateVal(ref bit_array, ref cursor, 32);
@@ -537,7 +537,7 @@ public class PARAM_ThingMagicNXPTAM1AuthenticationData : PARAM_Custom,
 		if(decodedParam.VendorIdentifier != VendorId || decodedParam.ParameterSubtype != ParamSubType)
 		{
 			//reset the cursor to start position
-			cursor = sizeOfObject;
+			cursor = startCursor;
 			return null;
 		}
 	  
@@ -591,13 +591,13 @@ public class PARAM_ThingMagicNXPTAM1AuthenticationData : PARAM_Custom,
 			int oldIndex = cursor;
 			bool success = false;
 
-            ICustom_Parameter linkParam = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
-            if(linkParam != null)
+            ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
+            if(customParam != null)
             {
                 if(cursor <= paramEndIndex)
                 {
 
-                    if(decodedParam.AddCustomParameter(linkParam))
+                    if(decodedParam.AddCustomParameter(customParam))
                         success = true;
                 }
             }

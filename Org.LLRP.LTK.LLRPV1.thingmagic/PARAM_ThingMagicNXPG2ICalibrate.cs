@@ -95,8 +95,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 bit_array[cursor] = true; cursor++;
                 // In the TV form the first bit is set and the type takes 7 bits. No length field
                 // is reserved, so the back-fill at the end is skipped.
-                BitArray cpv = Util.ConvertIntToBitArray((uint)typeID, 7);
-                cpv.CopyTo(bit_array, cursor); cursor += 7;
+                BitArray typeArray = Util.ConvertIntToBitArray((uint)typeID, 7);
+                typeArray.CopyTo(bit_array, cursor); cursor += 7;
             }
 
             else
@@ -105,8 +105,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 cursor += 6;
 
                 // Parameter Type (10 bits) 
-                BitArray cpv = Util.ConvertIntToBitArray((uint)typeID, 10);
-                cpv.CopyTo(bit_array, cursor); cursor += 10;
+                BitArray typeArray = Util.ConvertIntToBitArray((uint)typeID, 10);
+                typeArray.CopyTo(bit_array, cursor); cursor += 10;
 
                 // Parameter Length (16 bits)
                 cursor += 16; // Go past the length, this will be filled in later
@@ -171,13 +171,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (cursor >= length) return null;
 
             // Local vars
-            Byte padbits = 1; // This field can be incremented by a subchild parameter if amount of fields has no integral length in bytes
-            int headerBit = 0; // Keeps track of buffer length for skipping parameters we care not to understand
+            int fieldLength = 0; // Keeps track of buffer length for skipping parameters we care not to understand
             int fieldCursor = cursor;
-            int padding;
-            int PARAM_DecodeLength = 0;
             Object TmpObj;
-            ArrayList CustArray = new ArrayList();
             PARAM_ThingMagicNXPG2ICalibrate tdValue = new PARAM_ThingMagicNXPG2ICalibrate();
             int type;
         
@@ -197,14 +193,14 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // Required Field: OpSpecID
             if(cursor > length || cursor > endCursor) throw new Exception("Input data is not a complete LLRP message");
-            headerBit = 16;
-            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt16), headerBit); 
+            fieldLength = 16;
+            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt16), fieldLength); 
             tdValue.OpSpecID = (UInt16)TmpObj;
 
             // Required Field: AccessPassword
             if(cursor > length || cursor > endCursor) throw new Exception("Input data is not a complete LLRP message");
-            headerBit = 32;
-            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt32), headerBit); 
+            fieldLength = 32;
+            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt32), fieldLength); 
             tdValue.AccessPassword = (UInt32)TmpObj;
 
 

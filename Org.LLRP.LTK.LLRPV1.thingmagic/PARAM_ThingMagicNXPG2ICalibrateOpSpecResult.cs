@@ -88,8 +88,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             {
                 // Parameter Type (6 bits) 
                 bit_array[cursor] = true; cursor++;
-                BitArray cpv = Util.ConvertIntToBitArray((uint)typeID, 7);
-                cpv.CopyTo(bit_array, cursor); cursor += 7;
+                BitArray typeArray = Util.ConvertIntToBitArray((uint)typeID, 7);
+                typeArray.CopyTo(bit_array, cursor); cursor += 7;
             }
 
             else
@@ -98,8 +98,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 cursor += 6;
 
                 // Parameter Type (10 bits) 
-                BitArray cpv = Util.ConvertIntToBitArray((uint)typeID, 10);
-                cpv.CopyTo(bit_array, cursor); cursor += 10;
+                BitArray typeArray = Util.ConvertIntToBitArray((uint)typeID, 10);
+                typeArray.CopyTo(bit_array, cursor); cursor += 10;
 
                 // Parameter Length (16 bits)
                 cursor += 16; // Go past the length, this will be filled in later
@@ -133,9 +133,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             {
                 try
                 {
-                    // bit_len_ind is not read again. The 16-bit count prefix is written straight
-                    // at the cursor.
-                    int bit_len_ind = cursor;
                     // Var length field encoding, get length first, encode then shift cursor
                     BitArray varlen = Util.ConvertIntToBitArray((uint)CalibrateData.Count,16);
                     varlen.CopyTo(bit_array, cursor); cursor += 16;
@@ -174,13 +171,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (cursor >= length) return null;
 
             // Local vars
-            Byte padbits = 1; // This field can be incremented by a subchild parameter if amount of fields has no integral length in bytes
-            int headerBit = 0; // Keeps track of buffer length for skipping parameters we care not to understand
+            int fieldLength = 0; // Keeps track of buffer length for skipping parameters we care not to understand
             int fieldCursor = cursor;
-            int padding;
-            int PARAM_DecodeLength = 0;
             Object TmpObj;
-            ArrayList CustArray = new ArrayList();
             PARAM_ThingMagicNXPG2ICalibrateOpSpecResult tdValue = new PARAM_ThingMagicNXPG2ICalibrateOpSpecResult();
             int type;
         
@@ -198,24 +191,24 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // Required Field: Result
             if(cursor > length || cursor > endCursor) throw new Exception("Input data is not a complete LLRP message");
-            headerBit = 8;
+            fieldLength = 8;
             // Read as an 8-bit UInt32 and then cast to the enum. Values with no named member still
             // come through as plain numbers.
-            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt32), headerBit); 
+            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt32), fieldLength); 
             tdValue.Result = (ENUM_ThingMagicCustomTagOpSpecResultType)(int)(UInt32)TmpObj;
 
             // Required Field: OpSpecID
             if(cursor > length || cursor > endCursor) throw new Exception("Input data is not a complete LLRP message");
-            headerBit = 16;
-            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt16), headerBit); 
+            fieldLength = 16;
+            Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out TmpObj, typeof(UInt16), fieldLength); 
             tdValue.OpSpecID = (UInt16)TmpObj;
 
             // Required Variable Field: CalibrateData
             if(cursor > length || cursor > endCursor) throw new Exception("Input data is not a complete LLRP message");
             // The 16-bit prefix read here gives the element count. That count then sizes the
             // ByteArray read.
-            headerBit = Util.DetermineFieldLength(ref bit_array,ref cursor);
-            Util.ConvertBitArrayToObj(ref bit_array,ref cursor,out TmpObj,typeof(ByteArray),headerBit); 
+            fieldLength = Util.DetermineFieldLength(ref bit_array,ref cursor);
+            Util.ConvertBitArrayToObj(ref bit_array,ref cursor,out TmpObj,typeof(ByteArray),fieldLength); 
             tdValue.CalibrateData = (ByteArray)TmpObj;
 
 

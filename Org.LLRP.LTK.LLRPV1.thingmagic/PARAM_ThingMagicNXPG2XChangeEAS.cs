@@ -162,11 +162,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // treat null as "not this parameter".
             if(cursor >= length) return null;
             const uint lv_id = 1;
-            int lv_byte_adjust = 0;
+            int lv_field_len = 0;
             int startCursor = cursor;
-            int paramCounter = 0;
             object lv_val;
-            ArrayList CustomArrayList = new ArrayList();
             PARAM_ThingMagicNXPG2XChangeEAS new_PARAM_ThingMagicNXPG2XChangeEAS = new PARAM_ThingMagicNXPG2XChangeEAS();
             int returnVal = 0;
 
@@ -210,16 +208,16 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
-                lv_byte_adjust = 16;
-                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt16), lv_byte_adjust);
+                lv_field_len = 16;
+                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt16), lv_field_len);
                 new_PARAM_ThingMagicNXPG2XChangeEAS.OpSpecID = (System.UInt16)lv_val;
 
                 if (cursor > length || cursor > lengthLimit)
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
-                lv_byte_adjust = 32;
-                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt32), lv_byte_adjust);
+                lv_field_len = 32;
+                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt32), lv_field_len);
                 new_PARAM_ThingMagicNXPG2XChangeEAS.AccessPassword = (System.UInt32)lv_val;
 
 
@@ -227,8 +225,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
-                lv_byte_adjust = 1;
-                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.Boolean), lv_byte_adjust);
+                lv_field_len = 1;
+                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.Boolean), lv_field_len);
                 new_PARAM_ThingMagicNXPG2XChangeEAS.Reset = (System.Boolean)lv_val;
 
                 // This skips the same 7 padding bits the encoder leaves after Reset.
@@ -280,15 +278,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             lv_str = lv_str + ">";
             lv_str = lv_str + "\r\n";
              
-            bool  value_type_explicit = false;
             lv_str = lv_str + "  <thingmagic:OpSpecID>" +  Util.ConvertValueTypeToString(this.OpSpecID, "u16", "") + "</thingmagic:OpSpecID>";
             lv_str = lv_str + "\r\n";
              
-            value_type_explicit = false;
             lv_str = lv_str + "  <thingmagic:AccessPassword>" +  Util.ConvertValueTypeToString(this.AccessPassword, "u32", "") + "</thingmagic:AccessPassword>";
             lv_str = lv_str + "\r\n";
              
-            value_type_explicit = false;
             lv_str = lv_str + "  <thingmagic:Reset>" +  Util.ConvertValueTypeToString(this.Reset, "u1", "") + "</thingmagic:Reset>";
             lv_str = lv_str + "\r\n";
             
@@ -322,7 +317,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // twice.
             ArrayList allDecodedNodes = new ArrayList(); //stops circular looping  
             PARAM_ThingMagicNXPG2XChangeEAS lv_PARAM_ThingMagicNXPG2XChangeEAS;
-            string ns_search=null;
 
             XmlNamespaceManager ns_mgr = new XmlNamespaceManager(node.OwnerDocument.NameTable);
             ns_mgr.AddNamespace("", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");

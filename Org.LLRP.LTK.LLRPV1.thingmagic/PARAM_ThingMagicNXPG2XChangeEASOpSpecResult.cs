@@ -144,11 +144,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // At the end of the input this returns null and consumes nothing.
             if(cursor >= length) return null;
             const uint lv_id = 1;
-            int lv_byte_adjust = 0;
+            int lv_field_len = 0;
             int startCursor = cursor;
-            int paramCounter = 0;
             object lv_val;
-            ArrayList CustomArrayList = new ArrayList();
             PARAM_ThingMagicNXPG2XChangeEASOpSpecResult new_PARAM_ThingMagicNXPG2XChangeEASOpSpecResult = new PARAM_ThingMagicNXPG2XChangeEASOpSpecResult();
             int returnVal = 0;
 
@@ -190,8 +188,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
-                lv_byte_adjust = 8;
-                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt32), lv_byte_adjust);
+                lv_field_len = 8;
+                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt32), lv_field_len);
                 // Any 8-bit value is cast to the enum, even one with no named member.
                 new_PARAM_ThingMagicNXPG2XChangeEASOpSpecResult.Result = (ENUM_ThingMagicCustomTagOpSpecResultType)(UInt32)lv_val;
 
@@ -200,8 +198,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
-                lv_byte_adjust = 16;
-                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt16), lv_byte_adjust);
+                lv_field_len = 16;
+                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out lv_val, typeof(System.UInt16), lv_field_len);
                 new_PARAM_ThingMagicNXPG2XChangeEASOpSpecResult.OpSpecID = (System.UInt16)lv_val;
 
                 // This reads custom children until one is missing, overruns the declared length,
@@ -249,11 +247,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             lv_str = lv_str + ">";
             lv_str = lv_str + "\r\n";
              
-            bool  value_type_explicit = false;
             lv_str = lv_str + "  <thingmagic:Result>" + this.Result.ToString() + "</thingmagic:Result>";
             lv_str = lv_str + "\r\n";
              
-            value_type_explicit = false;
             lv_str = lv_str + "  <thingmagic:OpSpecID>" +  Util.ConvertValueTypeToString(this.OpSpecID, "u16", "") + "</thingmagic:OpSpecID>";
             lv_str = lv_str + "\r\n";
             
@@ -286,7 +282,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // This tracks the child nodes already added, so none is decoded twice.
             ArrayList allDecodedNodes = new ArrayList(); //stops circular looping  
             PARAM_ThingMagicNXPG2XChangeEASOpSpecResult lv_PARAM_ThingMagicNXPG2XChangeEASOpSpecResult;
-            string ns_search=null;
 
             XmlNamespaceManager ns_mgr = new XmlNamespaceManager(node.OwnerDocument.NameTable);
             ns_mgr.AddNamespace("", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");

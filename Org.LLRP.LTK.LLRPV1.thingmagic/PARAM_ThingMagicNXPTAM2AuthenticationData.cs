@@ -52,12 +52,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             //This is just filter, to make sure the custom parameter is the right parent.
             // should not be null or different class type.
-            IThingMagicNXPTAM2AuthenticationData_Custom_Param c3 = param as IThingMagicNXPTAM2AuthenticationData_Custom_Param;
+            IThingMagicNXPTAM2AuthenticationData_Custom_Param customParam = param as IThingMagicNXPTAM2AuthenticationData_Custom_Param;
 
             // Accepted are parameters that implement this class's custom interface, or whose
             // runtime type is exactly PARAM_Custom. Other PARAM_Custom subclasses are refused. A
             // null param reaches param.GetType() and throws NullReferenceException.
-            if (c3 != null)
+            if (customParam != null)
             {
                 Custom.Add(param);
             }
@@ -161,8 +161,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 	          	if (null != Custom)
             {
-                int count1 = Custom.Length;
-                for (int i = 0; i < count1; i++)
+                int count = Custom.Length;
+                for (int i = 0; i < count; i++)
                 {
                     Custom[i].ToBitArray(ref bit_array, ref cursor);
                 }
@@ -210,7 +210,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             //Instance of the Reponsetype for which this function is called.
             PARAM_ThingMagicNXPTAM2AuthenticationData parameterInstance = new PARAM_ThingMagicNXPTAM2AuthenticationData();
-            int len = 0;
+            int end_cursor = 0;
 
             parameterInstance.tvCoding = bit_array[cursor];
 
@@ -232,10 +232,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }
 
             parameterInstance.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
-            // len is the bit position where this parameter ends. For example, old_cursor 64 and
+            // end_cursor is the bit position where this parameter ends. For example, old_cursor 64 and
             // length 20 give 64 + 160 = 224. Sub-parameters are accepted only if they finish at or
             // before it.
-            len = old_cursor + (parameterInstance.length * 8);
+            end_cursor = old_cursor + (parameterInstance.length * 8);
 
             //Added For Custom Parameter Vendor and Subtype..
             uint vendorID = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
@@ -251,7 +251,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             #endregion
 
             //validate the field length
-            if (cursor > length || cursor > len)
+            if (cursor > length || cursor > end_cursor)
             {
                 // The check runs after the vendor header, before any field is read, so a truncated
                 // buffer throws instead of yielding partial values.
@@ -264,7 +264,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             parameterInstance.offset = (System.UInt16)temp_val;
 
             //validate the field length
-            if (cursor > length || cursor > len)
+            if (cursor > length || cursor > end_cursor)
             {
                 throw new Exception("Input data is not a complete LLRP message");
             }
@@ -274,7 +274,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             parameterInstance.ProtMode = (System.Byte)temp_val;
 
             //validate the field length
-            if (cursor > length || cursor > len)
+            if (cursor > length || cursor > end_cursor)
             {
                 throw new Exception("Input data is not a complete LLRP message");
             }
@@ -284,7 +284,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             parameterInstance.BlockCount = (System.Byte)temp_val;
 
             //validate the field length
-            if (cursor > length || cursor > len)
+            if (cursor > length || cursor > end_cursor)
             {
                 throw new Exception("Input data is not a complete LLRP message");
             }
@@ -295,21 +295,21 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             parameterInstance.profile = (ENUM_ThingMagicNXPProfileType)(System.UInt32)temp_val;
 
             // Decoding is positional: TAM1 data is expected right after the fixed fields, matching
-            // the encode order. It is bounded by the whole array length, not by len.
+            // the encode order. It is bounded by the whole array length, not by end_cursor.
             parameterInstance.ThingMagicNXPTAM1AuthenticationData = PARAM_ThingMagicNXPTAM1AuthenticationData.FromBitArray(ref bit_array, ref cursor, length);
-            // Custom sub-parameters are consumed until one fails to decode, ends past len, or is
+            // Custom sub-parameters are consumed until one fails to decode, ends past end_cursor, or is
             // rejected by AddCustomParameter. In each of those cases the cursor returns to where
             // that attempt began.
             while (true)
             {
-                int old_cursor2 = cursor;
+                int custom_cursor = cursor;
                 bool find_custom_param = false;
                 ICustom_Parameter p = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
                 if (p != null)
                 {
-                    // A parameter that ends beyond len belongs to the enclosing data, so it is not
+                    // A parameter that ends beyond end_cursor belongs to the enclosing data, so it is not
                     // added here.
-                    if (cursor <= len)
+                    if (cursor <= end_cursor)
                     {
                         if (parameterInstance.AddCustomParameter(p))
                         {
@@ -319,7 +319,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 }
                 if (!find_custom_param)
                 {
-                    cursor = old_cursor2;
+                    cursor = custom_cursor;
                     break;
                 }
             }
@@ -411,13 +411,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 #region "Read XmlNode and Fill Values"
             strval = XmlUtil.GetNodeValue(node, "offset");
-            retInst.offset = (System.UInt16)(System.UInt16)Util.ParseValueTypeFromString(strval, "u16", "");
+            retInst.offset = (System.UInt16)Util.ParseValueTypeFromString(strval, "u16", "");
 
             strval = XmlUtil.GetNodeValue(node, "ProtMode");
-            retInst.ProtMode = (System.Byte)(System.Byte)Util.ParseValueTypeFromString(strval, "u8", "");
+            retInst.ProtMode = (System.Byte)Util.ParseValueTypeFromString(strval, "u8", "");
 
             strval = XmlUtil.GetNodeValue(node, "BlockCount");
-            retInst.BlockCount = (System.Byte)(System.Byte)Util.ParseValueTypeFromString(strval, "u8", "");
+            retInst.BlockCount = (System.Byte)Util.ParseValueTypeFromString(strval, "u8", "");
 
             strval = XmlUtil.GetNodeValue(node, "profile");
                         // Enum.Parse throws if the element is missing or holds an unknown name. It
@@ -501,9 +501,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             //This is just filter, to make sure the custom parameter is the right parent.
             // should not be null or different class type.
-            IThingMagicNXPCommandRequest_Custom_Param c3 = param as IThingMagicNXPCommandRequest_Custom_Param;
+            IThingMagicNXPCommandRequest_Custom_Param customParam = param as IThingMagicNXPCommandRequest_Custom_Param;
 
-            if (c3 != null)
+            if (customParam != null)
             {
                 Custom.Add(param);
             }
@@ -584,8 +584,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             catch { }
 	          	if (null != Custom)
             {
-                int count1 = Custom.Length;
-                for (int i = 0; i < count1; i++)
+                int count = Custom.Length;
+                for (int i = 0; i < count; i++)
                 {
                     Custom[i].ToBitArray(ref bit_array, ref cursor);
                 }
@@ -627,7 +627,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             //Instance of the Reponsetype for which this function is called.
             PARAM_ThingMagicNXPCommandRequest parameterInstance = new PARAM_ThingMagicNXPCommandRequest();
-            int len = 0;
+            int end_cursor = 0;
 
             parameterInstance.tvCoding = bit_array[cursor];
 
@@ -646,10 +646,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 return null;
             }
 
-            // len is the bit position where this parameter ends. For example, old_cursor 0 and
+            // end_cursor is the bit position where this parameter ends. For example, old_cursor 0 and
             // length 18 give 144.
             parameterInstance.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
-            len = old_cursor + (parameterInstance.length * 8);
+            end_cursor = old_cursor + (parameterInstance.length * 8);
 
             //Added For Custom Parameter Vendor and Subtype..
             uint vendorID = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
@@ -665,7 +665,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             #endregion
 
             //validate the field length
-            if (cursor > length || cursor > len)
+            if (cursor > length || cursor > end_cursor)
             {
                 // The check runs before any field is read, so a truncated buffer throws instead of
                 // yielding partial values.
@@ -678,7 +678,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             parameterInstance.OpSpecID = (System.UInt16)temp_val;
 
             //validate the field length
-            if (cursor > length || cursor > len)
+            if (cursor > length || cursor > end_cursor)
             {
                 throw new Exception("Input data is not a complete LLRP message");
             }
@@ -687,17 +687,17 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out temp_val, typeof(System.UInt32), parseVal);
             parameterInstance.AccessPassword = (System.UInt32)temp_val;
 
-            // Custom sub-parameters are read until one fails, overruns len or is refused. The
+            // Custom sub-parameters are read until one fails, overruns end_cursor or is refused. The
             // cursor is then reset to the start of that attempt.
             while (true)
             {
-                int old_cursor2 = cursor;
+                int custom_cursor = cursor;
                 bool find_custom_param = false;
                 ICustom_Parameter p = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
                 if (p != null)
                 {
-                    // A parameter ending past len belongs to the enclosing data, not to this one.
-                    if (cursor <= len)
+                    // A parameter ending past end_cursor belongs to the enclosing data, not to this one.
+                    if (cursor <= end_cursor)
                     {
                         if (parameterInstance.AddCustomParameter(p))
                         {
@@ -707,7 +707,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 }
                 if (!find_custom_param)
                 {
-                    cursor = old_cursor2;
+                    cursor = custom_cursor;
                     break;
                 }
             }
@@ -787,10 +787,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 #region "Read XmlNode and Fill Values"
             strval = XmlUtil.GetNodeValue(node, "OpSpecID");
-            retInst.OpSpecID = (System.UInt16)(System.UInt16)Util.ParseValueTypeFromString(strval, "u16", "");
+            retInst.OpSpecID = (System.UInt16)Util.ParseValueTypeFromString(strval, "u16", "");
 
             strval = XmlUtil.GetNodeValue(node, "AccessPassword");
-            retInst.AccessPassword = (System.UInt32)(System.UInt32)Util.ParseValueTypeFromString(strval, "u32", "");
+            retInst.AccessPassword = (System.UInt32)Util.ParseValueTypeFromString(strval, "u32", "");
 
             // This parameter has no named sub-parameters, so every child the search returns is a
             // custom candidate.
