@@ -158,19 +158,14 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // Return null without moving the cursor when the data is not this parameter, so the
             // caller can try other decoders at the same position.
-            ushort fld = 1;
-            int decodedBits = 0;
             int startCursorPos = cursor;	// used to track the cursor position in this method
 
             object val;
             int sLen;
-            ArrayList customParamList;
             PARAM_ThingMagicIDSSL900AAccessFIFORead decodedObject;
             int TypeID = 0;		// assume this invalid number until proven
-            int pLen = 0;
-            uint vsId;
+            uint vendorId;
             uint subType;
-            int occCount;
             ICustom_Parameter custom;
 
 
@@ -178,7 +173,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // We have enough bits left in our buffer to start decoding the fixed fields
 
-            customParamList = new ArrayList();
             decodedObject = new PARAM_ThingMagicIDSSL900AAccessFIFORead();
 
             // The top bit marks TV encoding. Custom parameters are always TLV, so a set bit means
@@ -210,12 +204,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // calculate end Position
             int endFieldPos = startCursorPos + (decodedObject.length * 8);
 
-            vsId = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+            vendorId = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
             subType = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
 
             // The same TLV type covers every vendor's custom parameters, so a mismatch here means
             // another custom parameter. Rewind so its own decoder can take it.
-            if (!(decodedObject.VendorIdentifier == vsId && decodedObject.ParameterSubtype == subType))
+            if (!(decodedObject.VendorIdentifier == vendorId && decodedObject.ParameterSubtype == subType))
             {
                 cursor = startCursorPos;
                 return null;
@@ -353,12 +347,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                     // nodesUsed stops a node that has already been taken from being added again.
                     if (false == nodesUsed.Contains(customChildren[i]))
                     {
-                        ICustom_Parameter A = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customChildren[i]);
-                        if (A != null)
+                        ICustom_Parameter custom = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customChildren[i]);
+                        if (custom != null)
                         {
                             // Custom children that decode but are refused by AddCustomParameter
                             // are dropped silently.
-                            if (val.AddCustomParameter(A))
+                            if (val.AddCustomParameter(custom))
                             {
                                 nodesUsed.Add(customChildren[i]);
                             }
@@ -508,7 +502,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             {
                 try
                 {
-                    int readPayLoad_byteCountPos = cursor;
                     // for non-fixed length types, encode an indication of the length first
                     ba = Util.ConvertIntToBitArray((uint)this.readPayLoad.Count, 16);
                     ba.CopyTo(bit_array, cursor);
@@ -554,19 +547,14 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         public static PARAM_ThingMagicIDSSL900AAccessFIFOReadOpSpecResult FromBitArray(ref BitArray bit_array, ref int cursor, int length)
         {
 
-            ushort fld = 1;
-            int decodedBits = 0;
             int startCursorPos = cursor;	// used to track the cursor position in this method
 
             object val;
             int sLen;
-            ArrayList customParamList;
             PARAM_ThingMagicIDSSL900AAccessFIFOReadOpSpecResult decodedObject;
             int TypeID = 0;		// assume this invalid number until proven
-            int pLen = 0;
-            uint vsId;
+            uint vendorId;
             uint subType;
-            int occCount;
             ICustom_Parameter custom;
 
 
@@ -574,7 +562,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             // We have enough bits left in our buffer to start decoding the fixed fields
 
-            customParamList = new ArrayList();
             // Decoding follows the same rules as the request: return null and rewind when the
             // type, vendor id or subtype does not match.
             decodedObject = new PARAM_ThingMagicIDSSL900AAccessFIFOReadOpSpecResult();
@@ -605,10 +592,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // calculate end Position
             int endFieldPos = startCursorPos + (decodedObject.length * 8);
 
-            vsId = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+            vendorId = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
             subType = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
 
-            if (!(decodedObject.VendorIdentifier == vsId && decodedObject.ParameterSubtype == subType))
+            if (!(decodedObject.VendorIdentifier == vendorId && decodedObject.ParameterSubtype == subType))
             {
                 cursor = startCursorPos;
                 return null;
@@ -773,10 +760,10 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 {
                     if (false == nodesUsed.Contains(customChildren[i]))
                     {
-                        ICustom_Parameter A = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customChildren[i]);
-                        if (A != null)
+                        ICustom_Parameter custom = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customChildren[i]);
+                        if (custom != null)
                         {
-                            if (val.AddCustomParameter(A))
+                            if (val.AddCustomParameter(custom))
                             {
                                 nodesUsed.Add(customChildren[i]);
                             }

@@ -37,7 +37,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		}
 		public override bool[] ToBitArray()
 		{
-			int num_bits = 0;
+			int num_items = 0;
 			int pos = 0;
 			bool[] dataBools = new bool[33554432];
 			BitArray tmpBitArray;
@@ -72,8 +72,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			} catch {
 			}
 			if (Custom != null) {
-				num_bits = Custom.Length;
-				for (int nIndex = 0; nIndex < num_bits; nIndex++) {
+				num_items = Custom.Length;
+				for (int nIndex = 0; nIndex < num_items; nIndex++) {
 					Custom[nIndex].ToBitArray(ref dataBools, ref pos);
 				}
 			}

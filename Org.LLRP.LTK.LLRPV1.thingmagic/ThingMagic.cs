@@ -114,8 +114,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			}
 
 			/* Correct the length in the message and return it  */			  				
-			uint allignmentBits = (uint)cursor / 8;
-			TempArray = Util.ConvertIntToBitArray(allignmentBits, 32) ;
+			uint len = (uint)cursor / 8;
+			TempArray = Util.ConvertIntToBitArray(len, 32) ;
 			// The length field sits at bit 16, after the 3 reserved bits, 3 version bits and 10
 			// type bits; it is rewritten here because msgLen was written before the body size was
 			// known. The value is the total bit count divided by 8, so a 160-bit message with no
@@ -430,8 +430,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			}
 
 			/* Correct the length in the message and return it  */			  				
-			uint allignmentBits = (uint)cursor / 8;
-			TempArray = Util.ConvertIntToBitArray(allignmentBits, 32) ;
+			uint len = (uint)cursor / 8;
+			TempArray = Util.ConvertIntToBitArray(len, 32) ;
 			// Header length is rewritten as total bits divided by 8 once all custom parameters are
 			// encoded; a request with none records 20 bytes.
 			TempArray.CopyTo(outArray,16) ;
@@ -712,8 +712,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			}
 
 			/* Correct the length in the message and return it  */			  				
-			uint allignmentBits = (uint)cursor / 8;
-			TempArray = Util.ConvertIntToBitArray(allignmentBits, 32) ;
+			uint len = (uint)cursor / 8;
+			TempArray = Util.ConvertIntToBitArray(len, 32) ;
 			// Bits 16 to 47 receive the final byte length once the status and custom parameters
 			// are encoded.
 			TempArray.CopyTo(outArray,16) ;

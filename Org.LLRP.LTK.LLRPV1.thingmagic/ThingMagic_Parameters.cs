@@ -129,8 +129,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (this.Custom != null)
             {
-                int count3 = this.Custom.Length;
-                for (i = 0; i < count3; i++)
+                int count = this.Custom.Length;
+                for (i = 0; i < count; i++)
                 {
                     // Nested parameters append their own bits and advance the shared cursor, so
                     // their order in Custom is their order on the wire.
@@ -162,13 +162,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // exception.
             if (cursor >= length) { return null; }
 
-            ushort shortTemp = 1;
-            int paramLength = 0;
-
             int paramCursor = cursor;
             object tempPar;
             int fieldLength = 0;
-            ArrayList decodedCustomParameters = new ArrayList();
 
             PARAM_ReaderProductID temp = new PARAM_ReaderProductID();
 
@@ -189,8 +185,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 // this is a type 'TLV' parameter
                 cursor += 6;
 
-                ulong typecheck = Util.CalculateVal(ref bit_array, ref cursor, 10);
-                tempTypeID = (int)(ulong)typecheck;
+                tempTypeID = (int)Util.CalculateVal(ref bit_array, ref cursor, 10);
                 // If the type differs, the cursor is rewound to the header start so that nothing
                 // is consumed.
                 if (tempTypeID != temp.TypeID)
@@ -284,8 +279,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (this.Custom != null)
             {
-                int count3 = this.Custom.Length;
-                for (i = 0; i < count3; i++)
+                int count = this.Custom.Length;
+                for (i = 0; i < count; i++)
                 {
                     s += Util.Indent(this.Custom[i].ToString());
                 }
@@ -303,7 +298,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         /// </summary>
         public static PARAM_ReaderProductID FromXmlNode(XmlNode node)
         {
-            ArrayList unusedNodes = new ArrayList();
+            ArrayList usedNodes = new ArrayList();
             string tempXmlString;
 
             // The empty prefix and "llrp" both map to the core schema namespace, and "thingmagic"
@@ -327,14 +322,14 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 {
                     // The list holds nodes already accepted, so each node can be added to Custom
                     // at most once.
-                    if (!unusedNodes.Contains(customNodes[i]))
+                    if (!usedNodes.Contains(customNodes[i]))
                     {
                         ICustom_Parameter par = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customNodes[i]);
                         if (par != null)
                         {
                             if (temp.AddCustomParameter(par))
                             {
-                                unusedNodes.Add(customNodes[i]);
+                                usedNodes.Add(customNodes[i]);
                             }
                         }
 
@@ -458,8 +453,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (this.Custom != null)
             {
-                int count3 = this.Custom.Length;
-                for (i = 0; i < count3; i++)
+                int count = this.Custom.Length;
+                for (i = 0; i < count; i++)
                 {
                     this.Custom[i].ToBitArray(ref bit_array, ref cursor);
                 }
@@ -485,13 +480,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (cursor >= length) { return null; }
 
-            ushort shortTemp = 1;
-            int paramLength = 0;
-
             int paramCursor = cursor;
             object tempPar;
             int fieldLength = 0;
-            ArrayList decodedCustomParameters = new ArrayList();
 
             PARAM_ReaderProductGroupID temp = new PARAM_ReaderProductGroupID();
 
@@ -510,8 +501,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 // this is a type 'TLV' parameter
                 cursor += 6;
 
-                ulong typecheck = Util.CalculateVal(ref bit_array, ref cursor, 10);
-                tempTypeID = (int)(ulong)typecheck;
+                tempTypeID = (int)Util.CalculateVal(ref bit_array, ref cursor, 10);
                 if (tempTypeID != temp.TypeID)
                 {
                     // This isn't the correct custom code.
@@ -590,8 +580,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (this.Custom != null)
             {
-                int count3 = this.Custom.Length;
-                for (i = 0; i < count3; i++)
+                int count = this.Custom.Length;
+                for (i = 0; i < count; i++)
                 {
                     s += Util.Indent(this.Custom[i].ToString());
                 }
@@ -609,7 +599,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         /// </summary>
         public static PARAM_ReaderProductGroupID FromXmlNode(XmlNode node)
         {
-            ArrayList unusedNodes = new ArrayList();
+            ArrayList usedNodes = new ArrayList();
             string tempXmlString;
 
             XmlNamespaceManager nsman = new XmlNamespaceManager(node.OwnerDocument.NameTable);
@@ -629,14 +619,14 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (customNodes != null)
                 for (int i = 0; i < customNodes.Count; i++)
                 {
-                    if (!unusedNodes.Contains(customNodes[i]))
+                    if (!usedNodes.Contains(customNodes[i]))
                     {
                         ICustom_Parameter par = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customNodes[i]);
                         if (par != null)
                         {
                             if (temp.AddCustomParameter(par))
                             {
-                                unusedNodes.Add(customNodes[i]);
+                                usedNodes.Add(customNodes[i]);
                             }
                         }
 
@@ -752,7 +742,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             {
                 try
                 {
-                    int  utf8ArrayLenCursor = cursor;
                     // The count written here is ProductGroup's UTF-8 byte count. FromBitArray reads this same
                     // 16-bit count back through DetermineFieldLength before reading the string.
                     temp = Util.ConvertIntToBitArray((uint)System.Text.Encoding.UTF8.GetByteCount(ProductGroup), 16);
@@ -769,8 +758,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (this.Custom != null)
             {
-                int count3 = this.Custom.Length;
-                for (i = 0; i < count3; i++)
+                int count = this.Custom.Length;
+                for (i = 0; i < count; i++)
                 {
                     this.Custom[i].ToBitArray(ref bit_array, ref cursor);
                 }
@@ -797,13 +786,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (cursor >= length) { return null; }
 
-            ushort shortTemp = 1;
-            int paramLength = 0;
-
             int paramCursor = cursor;
             object tempPar;
             int fieldLength = 0;
-            ArrayList decodedCustomParameters = new ArrayList();
 
             PARAM_ReaderProductGroup temp = new PARAM_ReaderProductGroup();
 
@@ -822,8 +807,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                 // this is a type 'TLV' parameter
                 cursor += 6;
 
-                ulong typecheck = Util.CalculateVal(ref bit_array, ref cursor, 10);
-                tempTypeID = (int)(ulong)typecheck;
+                tempTypeID = (int)Util.CalculateVal(ref bit_array, ref cursor, 10);
                 if (tempTypeID != temp.TypeID)
                 {
                     // This isn't the correct custom code.
@@ -908,8 +892,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
             if (this.Custom != null)
             {
-                int count3 = this.Custom.Length;
-                for (i = 0; i < count3; i++)
+                int count = this.Custom.Length;
+                for (i = 0; i < count; i++)
                 {
                     s += Util.Indent(this.Custom[i].ToString());
                 }
@@ -927,7 +911,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         /// </summary>
         public static PARAM_ReaderProductGroup FromXmlNode(XmlNode node)
         {
-            ArrayList unusedNodes = new ArrayList();
+            ArrayList usedNodes = new ArrayList();
             string tempXmlString;
 
             XmlNamespaceManager nsman = new XmlNamespaceManager(node.OwnerDocument.NameTable);
@@ -947,14 +931,14 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             if (customNodes != null)
                 for (int i = 0; i < customNodes.Count; i++)
                 {
-                    if (!unusedNodes.Contains(customNodes[i]))
+                    if (!usedNodes.Contains(customNodes[i]))
                     {
                         ICustom_Parameter par = CustomParamDecodeFactory.DecodeXmlNodeToCustomParameter((XmlNode)customNodes[i]);
                         if (par != null)
                         {
                             if (temp.AddCustomParameter(par))
                             {
-                                unusedNodes.Add(customNodes[i]);
+                                usedNodes.Add(customNodes[i]);
                             }
                         }
 
