@@ -149,15 +149,11 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			if (cursor >= length)
 				return null;
 
-			ushort res_byte = 1;
 			int res = 0;
 			int t = cursor;
 			
-			int param_cursor = 0;
 			Object value_o = null;
-			int c;
 
-			ArrayList field_pointers = new ArrayList();
 			PARAM_AntennaParam obj = new PARAM_AntennaParam();
 				int iTypeID = 0;
 				
@@ -222,7 +218,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			{
 				// Saved so that a nested parameter that is refused or runs past the end can be
 				// undone, leaving it for the enclosing parameter to read.
-				int nb_decoded_custom_param = cursor;
+				int cursor_backup = cursor;
 				bool bSuccess =false;
 				ICustom_Parameter c_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
 				if (c_param!=null)
@@ -239,7 +235,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				}
 				if (!bSuccess)
 				{
-					cursor = nb_decoded_custom_param; // reset the cursor back
+					cursor = cursor_backup; // reset the cursor back
 					break;
 				}
 			}
@@ -265,8 +261,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				+ "\r\n>";		
 
 		str += "\r\n";
-		int len;
-		bool bItem = false;
 		
 		// Antenna is always written; custom children follow indented, each carrying its own XML.
 		str = str + "  <thingmagic:Antenna>" + Util.ConvertValueTypeToString(Antenna, "u16", "") + "</thingmagic:Antenna>" ;

@@ -98,7 +98,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			// item connectedAntennas array
 			if (connectedAntennas != null)
 			{
-				int index = cursor;
 				
 				try
 				{
@@ -157,15 +156,11 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			if (cursor >= length)
 				return null;
 
-			ushort res_byte = 1;
 			int res = 0;
 			int t = cursor;
 			
-			int param_cursor = 0;
 			Object value_o = null;
-			int c;
 
-			ArrayList field_pointers = new ArrayList();
 			PARAM_ConnectedAntennaList obj = new PARAM_ConnectedAntennaList();
 				int iTypeID = 0;
 				
@@ -227,7 +222,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			while (true)
 			{
 				// Saved so that a refused or overrunning nested parameter can be undone.
-				int nb_decoded_custom_param = cursor;
+				int cursor_backup = cursor;
 				bool bSuccess =false;
 				ICustom_Parameter c_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
 				if (c_param!=null)
@@ -243,7 +238,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				}
 				if (!bSuccess)
 				{
-					cursor = nb_decoded_custom_param; // reset the cursor back
+					cursor = cursor_backup; // reset the cursor back
 					break;
 				}
 			}

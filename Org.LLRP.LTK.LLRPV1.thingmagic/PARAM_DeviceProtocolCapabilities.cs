@@ -192,12 +192,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		{
 			if (cursor >= length) return null;
 
-			ushort len = 1;
-			int val = 0;
 			int temp = cursor;
-			Array ret;
 			ArrayList objList = new ArrayList();
-			int type_length;
+			int endCursor;
 
 
 			PARAM_DeviceProtocolCapabilities anInstance = new PARAM_DeviceProtocolCapabilities();
@@ -221,15 +218,15 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			}
 
 			anInstance.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
-			// type_length is the bit position where this parameter ends, from the byte length in
+			// endCursor is the bit position where this parameter ends, from the byte length in
 			// the header.
-			type_length = temp + anInstance.length * 8;
+			endCursor = temp + anInstance.length * 8;
 			//get all field values and itemType values
-			uint vsi1 = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
-			uint vsi2 = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+			uint vendor = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+			uint subtype = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
 
 
-			if (anInstance.VendorIdentifier != vsi1 || anInstance.ParameterSubtype != vsi2)
+			if (anInstance.VendorIdentifier != vendor || anInstance.ParameterSubtype != subtype)
 			{
 				cursor = temp;
 				return null;
@@ -237,12 +234,12 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 
 			objList = new ArrayList();
-			PARAM_SupportedProtocols tequ;
+			PARAM_SupportedProtocols supportedProtocol;
 			// Reads protocols until the next item fails to decode as one; zero matches leave
 			// SupportedProtocols null rather than empty.
-			while ((tequ = PARAM_SupportedProtocols.FromBitArray(ref bit_array, ref cursor, length)) != null)
+			while ((supportedProtocol = PARAM_SupportedProtocols.FromBitArray(ref bit_array, ref cursor, length)) != null)
 			{
-				objList.Add(tequ);
+				objList.Add(supportedProtocol);
 			}
 			if (objList.Count > 0)
 			{
@@ -265,7 +262,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				{
 					// A custom parameter is kept only if it ends inside this parameter's declared
 					// length; otherwise it belongs to an enclosing parameter.
-					if (cursor <= type_length)
+					if (cursor <= endCursor)
 					{
 						if (anInstance.AddCustomParameter(param))
 						{

@@ -146,15 +146,11 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			if (cursor >= length)
 				return null;
 
-			ushort res_byte = 1;
 			int res = 0;
 			int t = cursor;
 			
-			int param_cursor = 0;
 			Object value_o = null;
-			int c;
 
-			ArrayList field_pointers = new ArrayList();
 			PARAM_FrequencyParam obj = new PARAM_FrequencyParam();
 				int iTypeID = 0;
 				
@@ -218,7 +214,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			{
 				// Saved so that a nested parameter that is refused or runs past the end can be
 				// undone and left for the enclosing parameter.
-				int nb_decoded_custom_param = cursor;
+				int cursor_backup = cursor;
 				bool bSuccess =false;
 				ICustom_Parameter c_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
 				if (c_param!=null)
@@ -234,7 +230,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				}
 				if (!bSuccess)
 				{
-					cursor = nb_decoded_custom_param; // reset the cursor back
+					cursor = cursor_backup; // reset the cursor back
 					break;
 				}
 			}
@@ -260,8 +256,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				+ "\r\n>";		
 
 		str += "\r\n";
-		int len;
-		bool bItem = false;
 		
 		str = str + "  <thingmagic:Frequency>" + Util.ConvertValueTypeToString(Frequency, "u32", "") + "</thingmagic:Frequency>" ;
 		str = str + "\r\n"; 

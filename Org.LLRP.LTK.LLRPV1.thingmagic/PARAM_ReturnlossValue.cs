@@ -154,7 +154,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		{
 			if(cursor >= length) return null; // We define null as incomplete
 
-			Int16 type_num_nu = 1; 
 			int binary_length = 0;
 			int returnCursor = cursor;
 			Object obj;

@@ -194,11 +194,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			if (cursor >= length) return null;
 
 			ushort len = 1;
-			int val = 0;
 			int temp = cursor;
-			Array ret;
-			ArrayList objList = new ArrayList();
-			int type_length;
+			int endCursor;
 
 
 			PARAM_SupportedProtocols anInstance = new PARAM_SupportedProtocols();
@@ -220,13 +217,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			}
 
 			anInstance.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
-			type_length = temp + anInstance.length * 8;
+			endCursor = temp + anInstance.length * 8;
 			//get all field values and itemType values
-			uint vsi1 = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
-			uint vsi2 = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+			uint vendor = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+			uint subtype = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
 
 
-			if (anInstance.VendorIdentifier != vsi1 || anInstance.ParameterSubtype != vsi2)
+			if (anInstance.VendorIdentifier != vendor || anInstance.ParameterSubtype != subtype)
 			{
 				cursor = temp;
 				return null;
@@ -234,7 +231,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			// Vendor fields must not run past the buffer or the declared parameter length; this
 			// throws instead of returning null, so a truncated message is an error rather than
 			// "not this type".
-			if (cursor > length || cursor > type_length)
+			if (cursor > length || cursor > endCursor)
 			{
                 throw new Exception("Input data is not a complete LLRP message");
 			}
@@ -254,9 +251,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				ICustom_Parameter param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
 				if (param != null)
 				{
-					// Extensions past type_length belong to the enclosing parameter and are left
+					// Extensions past endCursor belong to the enclosing parameter and are left
 					// for it.
-					if (cursor <= type_length)
+					if (cursor <= endCursor)
 					{
 						if (anInstance.AddCustomParameter(param))
 						{
@@ -329,7 +326,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		{
 			ArrayList nodeList = new ArrayList();
 			ArrayList arrayList;
-			System.Xml.XmlNodeList nodeArray;
 			string[] customElements;
 
 			XmlNamespaceManager xns =

@@ -146,10 +146,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			// parameter. Callers use it to try the next candidate decoder.
 			if(cursor >= length) return null; // We define null as incomplete
 
-			Int16 type_num_nu = 1; 
-			int binary_length = 0;
 			int returnCursor = cursor;
-			Object obj;
 
 			ArrayList ReturnlossValueList = new ArrayList();
 			PARAM_ThingMagicAntennaReturnloss result = new PARAM_ThingMagicAntennaReturnloss();
@@ -279,7 +276,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		public static PARAM_ThingMagicAntennaReturnloss FromXmlNode( XmlNode node )
 		{
 			ArrayList seenNodes = new ArrayList();
-			Object obj;
 
 			XmlNamespaceManager nsMgr =
 					new XmlNamespaceManager(node.OwnerDocument.NameTable);

@@ -151,7 +151,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		 // FromBitArray 
 		public static new PARAM_ThingMagicAsyncOFFTime FromBitArray(ref System.Collections.BitArray bit_array , ref int cursor , int length)
 		{
-			int parameter_length = 0;
+			int field_length = 0;
 			// Save Cursor position
 			int start_position = cursor;
 			// A null return with the cursor unchanged tells the caller that nothing of this type
@@ -205,9 +205,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			// Decode Fields
 				// uint AsyncOFFTime
 			
-			parameter_length = 32;
+			field_length = 32;
 			object uint_AsyncOFFTime;
-			 Util.ConvertBitArrayToObj(ref bit_array , ref cursor , out uint_AsyncOFFTime , typeof(uint) , parameter_length);
+			 Util.ConvertBitArrayToObj(ref bit_array , ref cursor , out uint_AsyncOFFTime , typeof(uint) , field_length);
 			_thingmagicasyncofftime.AsyncOFFTime = (uint)uint_AsyncOFFTime;
 			// Nested parameters are read until the factory returns nothing, or one overruns
 			// endPosition, or AddCustomParameter rejects one. The cursor then goes back so the
@@ -215,7 +215,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			while (true)
 			{
 				int remember_cursor = cursor;
-				bool to_break = false;
+				bool accepted = false;
                 ICustom_Parameter custom_Param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
                 if (custom_Param != null)
                 {
@@ -224,11 +224,11 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                         bool value = _thingmagicasyncofftime.AddCustomParameter(custom_Param);
                         if (value == true)
                         {
-                            to_break = true;
+                            accepted = true;
                         }
                     }
                 }
-                if (to_break == false)
+                if (accepted == false)
                 {
                     cursor = remember_cursor;
                     break;
@@ -280,9 +280,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			string innerText = XmlUtil.GetNodeValue(node , "AsyncOFFTime");
 			_thingmagicasyncofftime.AsyncOFFTime = (uint)Util.ParseValueTypeFromString(innerText , "u32", "");
 			// Decode Custom Parameters
-			string[] expections = {
+			string[] exceptions = {
 			};
-			System.Collections.ArrayList custom_param_list = XmlUtil.GetXmlNodeCustomChildren(node, expections, nsmgr);
+			System.Collections.ArrayList custom_param_list = XmlUtil.GetXmlNodeCustomChildren(node, exceptions, nsmgr);
 			if (custom_param_list != null)
 			{
 				for (int i=0;i<custom_param_list.Count;i++)

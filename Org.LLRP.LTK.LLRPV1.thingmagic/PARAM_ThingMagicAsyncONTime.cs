@@ -144,7 +144,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 		 // FromBitArray 
 		public static new PARAM_ThingMagicAsyncONTime FromBitArray(ref System.Collections.BitArray bit_array , ref int cursor , int length)
 		{
-			int parameter_length = 0;
+			int field_length = 0;
 			// Save Cursor position
 			int start_position = cursor;
 			if (cursor >= length)
@@ -192,16 +192,16 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			// Decode Fields
 				// uint AsyncONTime
 			
-			parameter_length = 32;
+			field_length = 32;
 			object uint_AsyncONTime;
-			 Util.ConvertBitArrayToObj(ref bit_array , ref cursor , out uint_AsyncONTime , typeof(uint) , parameter_length);
+			 Util.ConvertBitArrayToObj(ref bit_array , ref cursor , out uint_AsyncONTime , typeof(uint) , field_length);
 			_thingmagicasyncontime.AsyncONTime = (uint)uint_AsyncONTime;
 			// Nested parameters are collected while they decode, fit within endPosition and are
 			// accepted; the first failure rewinds the cursor to before that attempt.
 			while (true)
 			{
 				int remember_cursor = cursor;
-				bool to_break = false;
+				bool accepted = false;
                 ICustom_Parameter custom_Param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
                 if (custom_Param != null)
                 {
@@ -210,11 +210,11 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
                         bool value = _thingmagicasyncontime.AddCustomParameter(custom_Param);
                         if (value == true)
                         {
-                            to_break = true;
+                            accepted = true;
                         }
                     }
                 }
-                if (to_break == false)
+                if (accepted == false)
                 {
                     cursor = remember_cursor;
                     break;
@@ -262,9 +262,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			string innerText = XmlUtil.GetNodeValue(node , "AsyncONTime");
 			_thingmagicasyncontime.AsyncONTime = (uint)Util.ParseValueTypeFromString(innerText , "u32", "");
 			// Decode Custom Parameters
-			string[] expections = {
+			string[] exceptions = {
 			};
-			System.Collections.ArrayList custom_param_list = XmlUtil.GetXmlNodeCustomChildren(node, expections, nsmgr);
+			System.Collections.ArrayList custom_param_list = XmlUtil.GetXmlNodeCustomChildren(node, exceptions, nsmgr);
 			if (custom_param_list != null)
 			{
 				for (int i=0;i<custom_param_list.Count;i++)

@@ -115,7 +115,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			// but the cursor has not moved at that point.
 			if(cursor >= length) return null; // We define null as incomplete
 
-			Int16 type_num_nu = 1; 
 			int binary_length = 0;
 			int returnCursor = cursor;
 			Object obj;
@@ -205,8 +204,6 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 		public static PARAM_ThingMagicCustomInventorySpecID FromXmlNode( XmlNode node )
 		{
-			ArrayList seenNodes = new ArrayList();
-
 			XmlNamespaceManager nsMgr =
 					new XmlNamespaceManager(node.OwnerDocument.NameTable);
 			nsMgr.AddNamespace("", "http://www.llrp.org/ltk/schema/core/encoding/xml/1.0");

@@ -162,17 +162,17 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }catch{}
             // Reserved bits are not written, only skipped, so they keep whatever the buffer
             // already held.
-            cursor = cursor + 7; // reserved param_reserved_len3
+            cursor = cursor + param_reserved_len3; // reserved param_reserved_len3
             try{
                 Util.ConvertObjToBitArray(UniqueByAntenna, UniqueByAntenna_len).CopyTo(bit_array, cursor);
                 cursor = cursor + Util.ConvertObjToBitArray(UniqueByAntenna, UniqueByAntenna_len).Length;
             }catch{}
-            cursor = cursor + 7; // reserved param_reserved_len5
+            cursor = cursor + param_reserved_len5; // reserved param_reserved_len5
             try{
                 Util.ConvertObjToBitArray(UniqueByData, UniqueByData_len).CopyTo(bit_array, cursor);
                 cursor = cursor + Util.ConvertObjToBitArray(UniqueByData, UniqueByData_len).Length;
             }catch{}
-            cursor = cursor + 7; // reserved param_reserved_len7
+            cursor = cursor + param_reserved_len7; // reserved param_reserved_len7
 
             // Extensions follow the three flag bytes, matching where FromBitArray looks for them.
             if (Custom != null)
@@ -256,7 +256,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             // alignment with the encoder.
             myValueLength = 1; Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out myval, typeof(Boolean), myValueLength);
             p.RecordHighestRSSI = (Boolean)myval;
-            cursor = cursor + 7;	// skip reserved
+            cursor = cursor + param_reserved_len3;	// skip reserved
 
             // prevent over shooting the end of the parameter
             if ((cursor > length)||(cursor > cursor_stop_address))
@@ -266,7 +266,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }
             myValueLength = 1; Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out myval, typeof(Boolean), myValueLength);
             p.UniqueByAntenna = (Boolean)myval;
-            cursor = cursor + 7;	// skip reserved
+            cursor = cursor + param_reserved_len5;	// skip reserved
 
             // prevent over shooting the end of the parameter
             if ((cursor > length)||(cursor > cursor_stop_address))
@@ -276,7 +276,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
             }
             myValueLength = 1; Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out myval, typeof(Boolean), myValueLength);
             p.UniqueByData = (Boolean)myval;
-            cursor = cursor + 7;	// skip reserved
+            cursor = cursor + param_reserved_len7;	// skip reserved
             while(true)
             {
                 int dropBack = cursor;

@@ -146,14 +146,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
         /// </summary>
         public static new PARAM_ThingMagicFastSearchMode FromBitArray(ref System.Collections.BitArray bit_array, ref int cursor, int length)
         {
-            const ushort TVlength = 1;
-            uint bit_field_count = 0;
-
             /* save the start position */
             int cursor_start = cursor;
-            int cursor_innerstart;
-            bit_field_count = 0;
-            ArrayList custom_param_list = new ArrayList();
+            int cursor_end;
             if (cursor >= length) return null;
             /* initialize an empty param */
             PARAM_ThingMagicFastSearchMode param = new PARAM_ThingMagicFastSearchMode();
@@ -178,7 +173,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 param.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
                 // This marks the end of the parameter in bits. For example, a length of 13 puts it
                 // 104 bits after the start.
-                cursor_innerstart = cursor_start + param.length * 8;
+                cursor_end = cursor_start + param.length * 8;
                 uint vendorID = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
                 uint subType = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
                 // A different vendor or subtype means another custom parameter, so the cursor is
@@ -190,7 +185,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 }
 
                 /* lets be sure cursor is right before proceeding */
-                if ((cursor > length) || (cursor > cursor_innerstart))
+                if ((cursor > length) || (cursor > cursor_end))
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
@@ -217,7 +212,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 if(p != null)
                 {
                     // A child that extends past this parameter's declared end is not taken.
-                    if ( cursor > cursor_innerstart )
+                    if ( cursor > cursor_end )
                     {
                         success_flag = false;
                     }

@@ -145,16 +145,11 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         public static PARAM_ThingMagicProtocolConfiguration FromBitArray(ref BitArray bit_array, ref Int32 cursor, Int32 length)
 		{
 			if (cursor >= length) return null;
-			UInt16 ui16Val = 1;
-			Int32 int32Val = 0;
 			Int32 tempCursor = cursor;
-            Int32 numOctets = 0;
-
-			ArrayList unDecodedCustomParamList = new ArrayList();
 
 			PARAM_ThingMagicProtocolConfiguration thingmagicprotocolconfiguration = new PARAM_ThingMagicProtocolConfiguration();
 
-			Int32 tmpInt32 = 0;
+			Int32 paramType = 0;
 			thingmagicprotocolconfiguration.tvCoding = bit_array[cursor];
 			if (thingmagicprotocolconfiguration.tvCoding ) 
 			{
@@ -165,8 +160,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			else
 			{
 				cursor = cursor + 6;
-				tmpInt32 = (Int32) Util.CalculateVal(ref bit_array, ref cursor, 10);
-				if (tmpInt32 != thingmagicprotocolconfiguration.TypeID)
+				paramType = (Int32) Util.CalculateVal(ref bit_array, ref cursor, 10);
+				if (paramType != thingmagicprotocolconfiguration.TypeID)
 				{
 					cursor = tempCursor;
 					return null;
@@ -176,7 +171,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				thingmagicprotocolconfiguration.length = (UInt16) Util.DetermineFieldLength(ref bit_array, ref cursor);
 				// End position of this parameter in bits, used to keep nested custom parameters
 				// inside its bounds.
-				Int32 tempLength = tempCursor + (thingmagicprotocolconfiguration.length*8);
+				Int32 endCursor = tempCursor + (thingmagicprotocolconfiguration.length*8);
 
 				UInt32 param_VendorId = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
 				UInt32 param_SubType = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
@@ -192,7 +187,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				thingmagicprotocolconfiguration.ISO18K6BCustomParameters = PARAM_ISO18K6BCustomParameters.FromBitArray(ref bit_array, ref cursor, length);
 
 				// Keeps reading nested custom parameters until one is not decoded, runs past
-				// tempLength, or is refused. The cursor is rewound to the start of the one that
+				// endCursor, or is refused. The cursor is rewound to the start of the one that
 				// stopped the loop.
 				while (true)
 				{
@@ -203,7 +198,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         			ICustom_Parameter custom_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
 					if (custom_param != null)
 					{
-                        if (cursor <= tempLength)
+                        if (cursor <= endCursor)
                         {
                             if (thingmagicprotocolconfiguration.AddCustomParameter(custom_param))
                             {

@@ -145,14 +145,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
         /// </summary>
         public static new PARAM_ThingMagicRFPhase FromBitArray(ref System.Collections.BitArray bit_array, ref int cursor, int length)
         {
-            const ushort TVlength = 1;
-            uint bit_field_count = 0;
-
             /* save the start position */
             int cursor_start = cursor;
-            int cursor_innerstart;
-            bit_field_count = 0;
-            ArrayList custom_param_list = new ArrayList();
+            int cursor_end;
             if (cursor >= length) return null;
             /* initialize an empty param */
             PARAM_ThingMagicRFPhase param = new PARAM_ThingMagicRFPhase();
@@ -177,7 +172,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 param.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
                 // This bit offset is the end of the parameter as declared, and it bounds the
                 // nested parameters.
-                cursor_innerstart = cursor_start + param.length * 8;
+                cursor_end = cursor_start + param.length * 8;
                 uint vendorID = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
                 uint subType = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
                 if (param.VendorIdentifier != vendorID || param.ParameterSubtype != subType)
@@ -187,7 +182,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 }
 
                 /* lets be sure cursor is right before proceeding */
-                if ((cursor > length) || (cursor > cursor_innerstart))
+                if ((cursor > length) || (cursor > cursor_end))
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
@@ -214,7 +209,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 {
                     // A sub-parameter that overruns the declared end is left for the enclosing
                     // parameter.
-                    if ( cursor > cursor_innerstart )
+                    if ( cursor > cursor_end )
                     {
                         success_flag = false;
                     }

@@ -196,11 +196,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			if (cursor >= length) return null;
 
 			ushort len = 1;
-			int val = 0;
 			int temp = cursor;
-			Array ret;
-			ArrayList objList = new ArrayList();
-			int type_length;
+			int endCursor;
 
 
 			PARAM_ThingMagicReaderModuleTemperature anInstance = new PARAM_ThingMagicReaderModuleTemperature();
@@ -221,20 +218,20 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			}
 
 			anInstance.length = (ushort)Util.DetermineFieldLength(ref bit_array, ref cursor);
-			type_length = temp + anInstance.length * 8;
+			endCursor = temp + anInstance.length * 8;
 			//get all field values and itemType values
-			uint vsi1 = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
-			uint vsi2 = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+			uint vendor = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
+			uint subtype = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
 
 
-			if (anInstance.VendorIdentifier != vsi1 || anInstance.ParameterSubtype != vsi2)
+			if (anInstance.VendorIdentifier != vendor || anInstance.ParameterSubtype != subtype)
 			{
 				cursor = temp;
 				return null;
 			}				
 			// A header or vendor fields that end past the buffer or the declared length mean a
 			// cut-off message, and this throws.
-			if (cursor > length || cursor > type_length)
+			if (cursor > length || cursor > endCursor)
 			{
                 throw new Exception("Input data is not a complete LLRP message");
 			}
@@ -256,7 +253,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 				{
 					// Only extensions that end within this parameter's declared length are
 					// attached here.
-					if (cursor <= type_length)
+					if (cursor <= endCursor)
 					{
 						if (anInstance.AddCustomParameter(param))
 						{

@@ -152,17 +152,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         public static PARAM_ThingMagicRegionConfiguration FromBitArray(ref BitArray bit_array, ref Int32 cursor, Int32 length)
 		{
 			if (cursor >= length) return null;
-			UInt16 ui16Val = 1;
-			Int32 int32Val = 0;
 			Int32 tempCursor = cursor;
 			object objVal;
-            Int32 numOctets = 0;
-
-			ArrayList unDecodedCustomParamList = new ArrayList();
+            Int32 fieldLen = 0;
 
 			PARAM_ThingMagicRegionConfiguration thingmagicregionconfiguration = new PARAM_ThingMagicRegionConfiguration();
 
-			Int32 tmpInt32 = 0;
+			Int32 paramType = 0;
 			// The first bit set means TV encoding, and this parameter is decoded only as TLV.
 			thingmagicregionconfiguration.tvCoding = bit_array[cursor];
 			if (thingmagicregionconfiguration.tvCoding ) 
@@ -174,8 +170,8 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 			else
 			{
 				cursor = cursor + 6;
-				tmpInt32 = (Int32) Util.CalculateVal(ref bit_array, ref cursor, 10);
-				if (tmpInt32 != thingmagicregionconfiguration.TypeID)
+				paramType = (Int32) Util.CalculateVal(ref bit_array, ref cursor, 10);
+				if (paramType != thingmagicregionconfiguration.TypeID)
 				{
 					cursor = tempCursor;
 					return null;
@@ -183,9 +179,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 
 				//do not skip the mentioned bits, this will covered in the UDB
 				thingmagicregionconfiguration.length = (UInt16) Util.DetermineFieldLength(ref bit_array, ref cursor);
-				// tempLength is the bit position where this parameter ends, taken from its own
+				// endCursor is the bit position where this parameter ends, taken from its own
 				// length field.
-				Int32 tempLength = tempCursor + (thingmagicregionconfiguration.length*8);
+				Int32 endCursor = tempCursor + (thingmagicregionconfiguration.length*8);
 
 				UInt32 param_VendorId = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
 				UInt32 param_SubType = (UInt32)Util.CalculateVal(ref bit_array, ref cursor, 32);
@@ -196,13 +192,13 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 					return null;
 				}
 
-				if (cursor > length || cursor > tempLength)
+				if (cursor > length || cursor > endCursor)
 					throw new Exception("Input data is not a complete LLRP message");
 
 				
-				// numOctets here carries the 8-bit field width, matching RegionID_len.
-				numOctets = 8;					
-                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(UInt32), numOctets);
+				// fieldLen here carries the 8-bit field width, matching RegionID_len.
+				fieldLen = 8;					
+                Util.ConvertBitArrayToObj(ref bit_array, ref cursor, out objVal, typeof(UInt32), fieldLen);
 				thingmagicregionconfiguration.RegionID = (ENUM_ThingMagicRegionID)(UInt32) objVal;
 
 
@@ -218,7 +214,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
         			ICustom_Parameter custom_param = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
 					if (custom_param != null)
 					{
-                        if (cursor <= tempLength)
+                        if (cursor <= endCursor)
                         {
                             if (thingmagicregionconfiguration.AddCustomParameter(custom_param))
                             {

@@ -150,14 +150,9 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
         /// </summary>
         public static new PARAM_ThingMagicTagReportContentSelector FromBitArray(ref System.Collections.BitArray bit_array, ref int cursor, int length)
         {
-            const ushort TVlength = 1;
-            uint bit_field_count = 0;
-
             /* save the start position */
             int cursor_start = cursor;
-            int cursor_innerstart;
-            bit_field_count = 0;
-            ArrayList custom_param_list = new ArrayList();
+            int cursor_end;
             if (cursor >= length) return null;
             /* initialize an empty param */
             PARAM_ThingMagicTagReportContentSelector param = new PARAM_ThingMagicTagReportContentSelector();
@@ -183,7 +178,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 // This is the bit position where the parameter ends according to its length field.
                 // For example, a length of 13 gives the start plus 104 bits. Nested parameters
                 // must not run past it.
-                cursor_innerstart = cursor_start + param.length * 8;
+                cursor_end = cursor_start + param.length * 8;
                 uint vendorID = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
                 uint subType = (uint)Util.CalculateVal(ref bit_array, ref cursor, 32);
                 // A custom header with another vendor or subtype belongs to a different parameter,
@@ -195,7 +190,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 }
 
                 /* lets be sure cursor is right before proceeding */
-                if ((cursor > length) || (cursor > cursor_innerstart))
+                if ((cursor > length) || (cursor > cursor_end))
                 {
                     throw new System.Exception("Input data is not a complete LLRP message");
                 }
@@ -223,7 +218,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic{
                 {
                     // A sub-parameter that ends beyond this parameter's length belongs to the
                     // enclosing one, so it is not taken.
-                    if ( cursor > cursor_innerstart )
+                    if ( cursor > cursor_end )
                     {
                         success_flag = false;
                     }

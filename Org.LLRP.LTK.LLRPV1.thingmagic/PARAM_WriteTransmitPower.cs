@@ -277,7 +277,7 @@ namespace Org.LLRP.LTK.LLRPV1.thingmagic
 					// deserialize it again as a subsequent message.
 					if (cursor <= stop)
 					{
-						if(newParamObj.AddCustomParameter((ICustom_Parameter) customParam))
+						if(newParamObj.AddCustomParameter(customParam))
 						{
 							passed = true;
 						}
