@@ -123,16 +123,9 @@ static class RoundTrip
     public static object Decode(Type type, BitArray bits, ref int cursor, int length)
     {
         object[] args = { bits, cursor, length };
-        try
-        {
-            object result = type.GetMethod("FromBitArray", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).Invoke(null, args);
-            cursor = (int)args[1];
-            return result;
-        }
-        catch (TargetInvocationException e)
-        {
-            throw e.InnerException;
-        }
+        object result = Invoke(type, "FromBitArray", args);
+        cursor = (int)args[1];
+        return result;
     }
 
     /// <summary>Encodes to bits and back, checking the length field, and returns the decoded copy.</summary>
@@ -173,11 +166,12 @@ static class RoundTrip
         return Invoke(param.GetType(), "FromXmlNode", doc.DocumentElement);
     }
 
-    static object Invoke(Type type, string method, object arg)
+    /// <summary>Calls the class's own static method; by-ref arguments come back in args.</summary>
+    static object Invoke(Type type, string method, params object[] args)
     {
         try
         {
-            return type.GetMethod(method, BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).Invoke(null, new[] { arg });
+            return type.GetMethod(method, BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).Invoke(null, args);
         }
         catch (TargetInvocationException e)
         {
